@@ -249,7 +249,7 @@ namespace KLboxInbetriebnahme.Model
                             if (Depen.Identifier == "OemMode")
                             {
                                 Depen.State = ((ParameterCodeInput)para).IsOemModeEnabled;
-                                ParaElement.IsElementVisible = ((ParameterCodeInput)para).IsServiceModeEnabled;
+                                ParaElement.IsElementVisible = ((ParameterCodeInput)para).IsOemModeEnabled;
                             }
                         }
                     }

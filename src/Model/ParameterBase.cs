@@ -6,8 +6,6 @@ using System.Runtime.CompilerServices;
 using System.Xml.Serialization;
 using HERMES.Interface;
 using KLboxInbetriebnahme.Generic;
-using KLboxInbetriebnahme.Interface;
-using KLboxInbetriebnahme.Properties;
 
 namespace KLboxInbetriebnahme.Model
 {

@@ -346,43 +346,31 @@ namespace KLboxInbetriebnahme.Model
         /// </summary>
         public void CreateGraphDataFromSchedule(ZeitprogrammLuftTag Tag)
         {
-            #region ---------- 1. Segment
+            // Each segment gets four points: at its start time from 0 up to its air level, and at
+            // its end back down to 0. A segment ends where the next one starts, the last at 1440.
+            MultiDataValue[][] graphData = new MultiDataValue[6][];
 
-            // Each segment gets four points. Points 0 and 1 share the start time and rise from 0
-            // to the segment's air level.
-            ZpGraphDataSeg1 = new MultiDataValue[4];
+            for (int seg = 0; seg < graphData.Length; seg++)
+            {
+                ushort ende = 1440;
+                if (seg < graphData.Length - 1)
+                    ende = Tag.Segment[seg + 1].StartZeit;
 
-            for (int i = 0; i < ZpGraphDataSeg1.Length; i++)
-                ZpGraphDataSeg1[i] = new MultiDataValue();
+                graphData[seg] = new MultiDataValue[]
+                {
+                    new MultiDataValue() { IndependentValue = Tag.Segment[seg].StartZeit, DependentValue = 0 },
+                    new MultiDataValue() { IndependentValue = Tag.Segment[seg].StartZeit, DependentValue = Tag.Segment[seg].LuftStufe },
+                    new MultiDataValue() { IndependentValue = ende, DependentValue = Tag.Segment[seg].LuftStufe },
+                    new MultiDataValue() { IndependentValue = ende, DependentValue = 0 }
+                };
+            }
 
-
-            ZpGraphDataSeg1[0].IndependentValue = Tag.Segment[0].StartZeit;
-            ZpGraphDataSeg1[0].DependentValue = 0;
-
-            ZpGraphDataSeg1[1].IndependentValue = Tag.Segment[0].StartZeit;
-            ZpGraphDataSeg1[1].DependentValue = Tag.Segment[0].LuftStufe;
-
-            ZpGraphDataSeg1[3].DependentValue = 0;
-
-            #endregion
-            
-            
-            #region ---------- 2. Segment
-
-            ZpGraphDataSeg2 = new MultiDataValue[4];
-
-            for (int i = 0; i < ZpGraphDataSeg2.Length; i++)
-                ZpGraphDataSeg2[i] = new MultiDataValue();
-
-
-            ZpGraphDataSeg2[0].IndependentValue = Tag.Segment[1].StartZeit;
-            ZpGraphDataSeg2[0].DependentValue = 0;
-
-            ZpGraphDataSeg2[1].IndependentValue = Tag.Segment[1].StartZeit;
-            ZpGraphDataSeg2[1].DependentValue = Tag.Segment[1].LuftStufe;
-
-            #endregion
-
+            ZpGraphDataSeg1 = graphData[0];
+            ZpGraphDataSeg2 = graphData[1];
+            ZpGraphDataSeg3 = graphData[2];
+            ZpGraphDataSeg4 = graphData[3];
+            ZpGraphDataSeg5 = graphData[4];
+            ZpGraphDataSeg6 = graphData[5];
         }
 
 

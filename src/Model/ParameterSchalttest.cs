@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using KLboxInbetriebnahme.Generic;
-using KLboxInbetriebnahme.Properties;
 using HERMES.Interface;
 using HERMES.Parametereditor;
 

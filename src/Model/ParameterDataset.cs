@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+
+using HERMES.Interface;
+
+namespace KLboxInbetriebnahme.Model
+{
+    /// <summary>
+    /// Auswahl eines Datensatzes: der Gerätewert ist der Key des gewählten Zustands.
+    /// </summary>
+    [Serializable]
+    public class ParameterDataset : EditableParameterBase
+    {
+        public List<ParameterValueState> ParameterStates { get; set; }
+
+        public override string Value
+        {
+            get
+            {
+                foreach (ParameterValueState state in ParameterStates)
+                {
+                    if (state.Key == RawValue)
+                        return state.Value;
+                }
+                return "-";
+            }
+        }
+
+        public override void ReadFromDevice(Device dev, ParameterCrawler crawler)
+        {
+            RawValue = crawler.RawValue(ParaId, SubId, false);
+        }
+    }
+}
