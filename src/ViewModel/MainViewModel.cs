@@ -241,6 +241,9 @@ namespace KLboxInbetriebnahme.ViewModel
             _viewStack.Push(new ConnectionViewTypeViewModel());
             _viewStack.CollectionChanged -= new NotifyCollectionChangedEventHandler(_viewStack_CollectionChanged);
             _viewStack.CollectionChanged += new NotifyCollectionChangedEventHandler(_viewStack_CollectionChanged);
+            // The home lists are rebuilt from the model that the next connection reads.
+            _homeLeftGroupsParameter = null;
+            _homeRightGroupsParameter = null;
             OnPropertyChanged("SelectedView");
         }
         #endregion
@@ -2634,6 +2637,7 @@ namespace KLboxInbetriebnahme.ViewModel
                     // The connection-lost handler goes on the newly read model, which replaces the
                     // one created in the constructor.
                     KLboxModel.OnDeviceConnectionLost = new System.EventHandler(this.DeviceConnectionLost);
+                    KLboxModel.OnFactoryDatasetUploadProgressChange = new System.EventHandler(this.FactorySettingsUploadProgressChange);
                 }
                 // Later matches replace earlier ones: KL_LT_DacFlash over KL100 over EnOceanDev,
                 // each with its own content folder.
@@ -2642,6 +2646,7 @@ namespace KLboxInbetriebnahme.ViewModel
                     KLboxDev = KL100;
                     KLboxModel = KLboxInbetriebnahme.Model.Model.ReadFromDir("KL100Content");
                     KLboxModel.OnDeviceConnectionLost = new System.EventHandler(this.DeviceConnectionLost);
+                    KLboxModel.OnFactoryDatasetUploadProgressChange = new System.EventHandler(this.FactorySettingsUploadProgressChange);
                 }
 
                 if (KL_LT_DacFlash != null)
@@ -2649,6 +2654,7 @@ namespace KLboxInbetriebnahme.ViewModel
                     KLboxDev = KL_LT_DacFlash;
                     KLboxModel = KLboxInbetriebnahme.Model.Model.ReadFromDir("ControllerContentGen2");
                     KLboxModel.OnDeviceConnectionLost = new System.EventHandler(this.DeviceConnectionLost);
+                    KLboxModel.OnFactoryDatasetUploadProgressChange = new System.EventHandler(this.FactorySettingsUploadProgressChange);
                 }
 
 
@@ -2660,6 +2666,7 @@ namespace KLboxInbetriebnahme.ViewModel
                     ViewStack.Pop();
                     OnPropertyChanged("IsBackButtonVisible");
                     OnPropertyChanged("IsHomeButtonVisible");
+                    KLboxModel = KLboxInbetriebnahme.Model.Model.AddDokumentationParameter(KLboxModel, "Dokumentation");
                     KLboxModel.Initialize(paraInt, KLboxDev);//Model update
                     
 
@@ -2682,6 +2689,22 @@ namespace KLboxInbetriebnahme.ViewModel
                 return true;
         }
 
+        /// <summary>
+        /// Serial ports of this computer, offered for the accessory devices.
+        /// </summary>
+        public string[] SerialPortNames
+        {
+            get
+            {
+                return SerialPort.GetPortNames();
+            }
+        }
+
+        /// <summary>
+        /// The serial port chosen in the view; Save hands it to the model.
+        /// </summary>
+        public string SelectedSerialPort { get; set; }
+
         public ICommand SerialInputCommand
         {
             get
@@ -2702,6 +2725,7 @@ namespace KLboxInbetriebnahme.ViewModel
             string param = parameter.ToString();
             if (param.Equals("Save"))
             {
+                KLboxModel.SerialInterfacePortString = SelectedSerialPort;
             }
         }
 
