@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+
+using HERMES.Interface;
+using KLboxInbetriebnahme.Generic;
+using KLboxInbetriebnahme.Model;
+using Xunit;
+
+namespace KLboxInbetriebnahme.Tests
+{
+    public class VisibilityTests
+    {
+        private static ParameterVisibilityDependency Rule(string identifier, ushort paraId, ushort subId, params string[] values)
+        {
+            ParameterVisibilityDependency rule = new ParameterVisibilityDependency();
+            rule.Identifier = identifier;
+            rule.ParaId = paraId;
+            rule.SubId = subId;
+            rule.Values = new List<string>(values);
+            return rule;
+        }
+
+        [Fact]
+        public void Rules_FollowModesAndDeviceValues()
+        {
+            Device dev = TestDevice.Create("Gen2", "600=2", "601=5|7");
+            ParameterCrawler crawler = new ParameterCrawler(dev);
+            Func<ParameterVisibilityDependency, bool, bool, bool> check = (rule, isService, isOem) =>
+            {
+                rule.CheckDependency(crawler, dev, isService, isOem);
+                return rule.GetDependencyInfo();
+            };
+
+            Assert.True(check(Rule("TestTrue", 0, 0), false, false));
+            ParameterVisibilityDependency service = Rule("ServiceMode", 0, 0);
+            Assert.True(check(service, true, false));
+            Assert.True(service.State);
+            Assert.False(check(service, false, true));
+            Assert.False(service.State);
+            ParameterVisibilityDependency oem = Rule("OemMode", 0, 0);
+            Assert.True(check(oem, false, true));
+            Assert.False(check(oem, true, false));
+
+            // The device value is compared as text, at the rule's sub id, with each of the values.
+            Assert.True(check(Rule("ParameterValue", 600, 0, "1", "2"), false, false));
+            Assert.True(check(Rule("ParameterValue", 601, 1, "7"), false, false));
+            Assert.False(check(Rule("ParameterValue", 601, 1, "5"), false, false));
+            // A parameter the device lacks reads "" through the crawler: the rule is still false.
+            Assert.False(check(Rule("ParameterValue", 999, 0, ""), true, true));
+        }
+
+        [Fact]
+        public void CodeInput_SwitchesServiceAndOemRules()
+        {
+            Device dev = TestDevice.Create("Gen2", "600=2");
+            Model.Model model = new Model.Model();
+
+            ParameterVisibilityDependency serviceRule = Rule("ServiceMode", 0, 0);
+            ParameterVisibilityDependency oemRule = Rule("OemMode", 0, 0);
+            ReadOnlyParameterString serviceOnly = new ReadOnlyParameterString() { ParaId = 600 };
+            ReadOnlyParameterString oemOnly = new ReadOnlyParameterString() { ParaId = 600 };
+            ParameterCodeInput code = new ParameterCodeInput();
+            foreach (ParameterBase para in new ParameterBase[] { serviceOnly, oemOnly, code })
+            {
+                para.VisibilityDependency = new List<ParameterVisibilityDependency>();
+                para.EnabledDependency = new List<ParameterVisibilityDependency>();
+                para.EnabledStyleDependency = new List<ParameterVisibilityDependency>();
+                model.CompleteParameterList.Add(para);
+            }
+            serviceOnly.VisibilityDependency.Add(serviceRule);
+            oemOnly.VisibilityDependency.Add(oemRule);
+            model.Initialize(new HERMESParaInterface(), dev);
+
+            code.IsServiceModeEnabled = true;
+            code.IsOemModeEnabled = false;
+            model.WriteParameterToDevice(code);
+            Assert.True(model.IsService);
+            Assert.False(model.IsOem);
+            Assert.True(serviceRule.State);
+            Assert.False(oemRule.State);
+
+            // The model's timer then shows the service element and hides the OEM one.
+            Assert.True(WaitFor(() => serviceOnly.IsElementVisible && !oemOnly.IsElementVisible));
+
+            code.IsServiceModeEnabled = false;
+            code.IsOemModeEnabled = true;
+            model.WriteParameterToDevice(code);
+            Assert.False(model.IsService);
+            Assert.True(model.IsOem);
+            Assert.False(serviceRule.State);
+            Assert.True(oemRule.State);
+            Assert.True(WaitFor(() => !serviceOnly.IsElementVisible && oemOnly.IsElementVisible));
+        }
+
+        private static bool WaitFor(Func<bool> condition)
+        {
+            for (int i = 0; i < 100; i++)
+            {
+                if (condition())
+                    return true;
+                Thread.Sleep(20);
+            }
+            return false;
+        }
+    }
+}
