@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 
 using HERMES.Interface;
@@ -12,7 +11,7 @@ namespace KLboxInbetriebnahme.Model
     /// Pfad der gewählte Key ist.
     /// </summary>
     [Serializable]
-    public class ParameterVirtualMultiState : EditableParameterBase
+    public class ParameterVirtualMultiState : ParameterMultiState
     {
         public string Identifier { get; set; }
 
@@ -28,21 +27,6 @@ namespace KLboxInbetriebnahme.Model
 
         public string IconPath { get; set; }
 
-        public List<ParameterValueState> ParameterStates { get; set; }
-
-        /// <summary>
-        /// Der Zustand, dessen Key der Rohwert ist (null, wenn keiner passt).
-        /// </summary>
-        public ParameterValueState ActualState()
-        {
-            foreach (ParameterValueState state in ParameterStates)
-            {
-                if (state.Key == RawValue)
-                    return state;
-            }
-            return null;
-        }
-
         public override string Value
         {
             get
@@ -57,7 +41,7 @@ namespace KLboxInbetriebnahme.Model
         public override void ReadFromDevice(Device dev, ParameterCrawler crawler)
         {
             if (ParaId != 0)
-                RawValue = crawler.RawValue(ParaId, SubId, false);
+                base.ReadFromDevice(dev, crawler);
         }
 
         public override void WriteToDevice(Device dev)

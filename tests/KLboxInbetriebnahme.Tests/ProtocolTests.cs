@@ -20,7 +20,7 @@ namespace KLboxInbetriebnahme.Tests
         [Fact]
         public void Protocol_WritesPdfAndDatasetOfTheCollectedParameters()
         {
-            Device dev = TestDevice.Create("EVVIVO-LT Gen2", "300=22", "301=1", "302=5", "304=7");
+            Device dev = TestDevice.Create("Testgeraet Gen2", "300=22", "301=1", "302=5", "304=7");
             ParameterInbetriebnahmeAbschluss abschluss = new ParameterInbetriebnahmeAbschluss();
             abschluss.Auswahl = "Erstinbetriebnahme";
             abschluss.Kunde = "Muster GmbH";
@@ -50,7 +50,7 @@ namespace KLboxInbetriebnahme.Tests
                 PdfReader reader = new PdfReader(pdfs[0]);
                 string text = Encoding.GetEncoding("ISO-8859-1").GetString(reader.GetPageContent(1));
                 reader.Close();
-                Assert.Contains("EVVIVO-LT Gen2", text);
+                Assert.Contains("Testgeraet Gen2", text);
                 Assert.Contains("Muster GmbH", text);
                 Assert.Contains("offen", text);
                 // In SortIndex order; neither the excluded parameter nor the group.
