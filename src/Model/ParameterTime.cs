@@ -12,7 +12,9 @@ namespace KLboxInbetriebnahme.Model
     [Serializable]
     public class ParameterTime : EditableParameterBase
     {
-        private TimeSpan _selectedTime;
+        // A one-element array, so that ShallowCopy shares it: the view model presets the time on
+        // the original after the edit copy was made, and the editor shows the copy.
+        private TimeSpan[] _selectedTime = new TimeSpan[1];
 
         /// <summary>
         /// Die Uhrzeit im Editor; WriteToDevice schreibt sie.
@@ -20,10 +22,10 @@ namespace KLboxInbetriebnahme.Model
         [XmlIgnore]
         public TimeSpan SelectedTime
         {
-            get { return _selectedTime; }
+            get { return _selectedTime[0]; }
             set
             {
-                _selectedTime = value;
+                _selectedTime[0] = value;
                 OnPropertyChanged("SelectedTime");
             }
         }

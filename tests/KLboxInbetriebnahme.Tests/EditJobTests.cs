@@ -105,7 +105,10 @@ namespace KLboxInbetriebnahme.Tests
             c.Write(name);
             Assert.Equal("Wohnung OG", c.Get(440, 0));
 
+            // Edit presets the original after the copy was made; the editor shows the copy.
             ParameterTime time = Copy<ParameterTime>(c, "Uhrzeit");
+            c.Find<ParameterTime>("Uhrzeit").SelectedTime = new TimeSpan(7, 40, 0);
+            Assert.Equal(new TimeSpan(7, 40, 0), time.SelectedTime);
             time.SelectedTime = new TimeSpan(7, 45, 0);
             c.Write(time);
             Assert.Equal("465", c.Get(450, 0));
