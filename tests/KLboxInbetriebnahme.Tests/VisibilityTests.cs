@@ -81,7 +81,7 @@ namespace KLboxInbetriebnahme.Tests
             Assert.False(oemRule.State);
 
             // The model's timer then shows the service element and hides the OEM one.
-            Assert.True(WaitFor(() => serviceOnly.IsElementVisible && !oemOnly.IsElementVisible));
+            Assert.True(Connected.WaitFor(() => serviceOnly.IsElementVisible && !oemOnly.IsElementVisible));
 
             code.IsServiceModeEnabled = false;
             code.IsOemModeEnabled = true;
@@ -90,18 +90,7 @@ namespace KLboxInbetriebnahme.Tests
             Assert.True(model.IsOem);
             Assert.False(serviceRule.State);
             Assert.True(oemRule.State);
-            Assert.True(WaitFor(() => !serviceOnly.IsElementVisible && oemOnly.IsElementVisible));
-        }
-
-        private static bool WaitFor(Func<bool> condition)
-        {
-            for (int i = 0; i < 100; i++)
-            {
-                if (condition())
-                    return true;
-                Thread.Sleep(20);
-            }
-            return false;
+            Assert.True(Connected.WaitFor(() => !serviceOnly.IsElementVisible && oemOnly.IsElementVisible));
         }
     }
 }
