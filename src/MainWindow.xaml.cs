@@ -45,15 +45,20 @@ namespace KLboxInbetriebnahme
         }
 
         /// <summary>
-        /// Ein Eintrag einer Parameterliste wurde angeklickt: er wird gewählt und geöffnet.
+        /// Ein Eintrag einer Parameterliste wurde angeklickt: er wird gewählt und geöffnet. Öffnet
+        /// er keine Ansicht (Schalttest, Texte, Parametereditor), gilt wieder der Parameter der
+        /// obersten Ansicht als gewählt, damit Zurück und Start dessen Gruppe verlassen.
         /// </summary>
         private void ParameterItem_Click(object sender, MouseButtonEventArgs e)
         {
             ParameterBase parameter = ((ListBoxItem)sender).DataContext as ParameterBase;
             if (parameter != null)
             {
+                ViewTypeViewModelBase view = ViewModel.ViewStack.Peek();
                 ViewModel.SelectedParameter = parameter;
                 ViewModel.ChangeViewCommand.Execute("Edit");
+                if (ViewModel.ViewStack.Peek() == view)
+                    ViewModel.SelectedParameter = view.Parameter;
             }
         }
 

@@ -473,6 +473,8 @@ namespace KLboxInbetriebnahme.ViewModel
                         return true;
                     else if (SelectedParameter.GetType() == typeof(ParameterVirtualFloat))
                         return true;
+                    else if (SelectedParameter.GetType() == typeof(ParameterBinary))
+                        return true;
                     else if (SelectedParameter.GetType() == typeof(ParameterDataset))
                         return true;
                     else if (SelectedParameter.GetType() == typeof(ParameterTime))
@@ -917,6 +919,7 @@ namespace KLboxInbetriebnahme.ViewModel
                             ((ParameterKlappeScheduleEdit)parameterBase).StoreZp = SelectedZpKlappe;
                             KLboxModel.WriteParameterToDevice(parameterBase);
                             StoreData();
+                            ((ParameterKlappeScheduleEdit)SelectedParameter).ViewState = ZpViewState_e.ZP_VIEW_STATE_DAY_SELECTION;
                             SelectedParameter = null;
                             // Unwinds every view whose parameter is still this schedule, leaving
                             // the view that listed it on top. Each step reselects through the
@@ -975,6 +978,7 @@ namespace KLboxInbetriebnahme.ViewModel
 
                             KLboxModel.WriteParameterToDevice(parameterBase);
                             StoreData();
+                            ((ParameterLuftScheduleEdit)SelectedParameter).ViewState = ZpViewState_e.ZP_VIEW_STATE_DAY_SELECTION;
                             SelectedParameter = null;
                             do
                             {
@@ -1030,6 +1034,7 @@ namespace KLboxInbetriebnahme.ViewModel
                         }
                         else
                         {
+                            ((ParameterKlappeScheduleShow)SelectedParameter).ViewState = ZpViewState_e.ZP_VIEW_STATE_DAY_SELECTION;
                             SelectedParameter = null;
                             do
                             {
@@ -1051,6 +1056,7 @@ namespace KLboxInbetriebnahme.ViewModel
                         }
                         else
                         {
+                            ((ParameterLuftScheduleShow)SelectedParameter).ViewState = ZpViewState_e.ZP_VIEW_STATE_DAY_SELECTION;
                             SelectedParameter = null;
                             do
                             {
@@ -1338,10 +1344,8 @@ namespace KLboxInbetriebnahme.ViewModel
                                                         break;
 
                                                     case ("DisconnectDevice"):
-                                                        // SerialParaInterface must be set when a leave
-                                                        // action asks to disconnect; it is used here without
-                                                        // a null test.
-                                                        KLboxModel.SerialParaInterface.ShutDown();
+                                                        if (KLboxModel.SerialParaInterface != null)
+                                                            KLboxModel.SerialParaInterface.ShutDown();
                                                         KLboxModel.DeInitializeHespDevice();
                                                         break;
                                                 }
@@ -1454,7 +1458,8 @@ namespace KLboxInbetriebnahme.ViewModel
                                                         break;
 
                                                     case ("DisconnectDevice"):
-                                                        KLboxModel.SerialParaInterface.ShutDown();
+                                                        if (KLboxModel.SerialParaInterface != null)
+                                                            KLboxModel.SerialParaInterface.ShutDown();
                                                         KLboxModel.DeInitializeHespDevice();
                                                         break;
                                                 }
@@ -2287,7 +2292,8 @@ namespace KLboxInbetriebnahme.ViewModel
                                                         break;
 
                                                     case ("DisconnectDevice"):
-                                                        KLboxModel.SerialParaInterface.ShutDown();
+                                                        if (KLboxModel.SerialParaInterface != null)
+                                                            KLboxModel.SerialParaInterface.ShutDown();
                                                         KLboxModel.DeInitializeHespDevice();
                                                         break;
                                                 }
@@ -2394,7 +2400,8 @@ namespace KLboxInbetriebnahme.ViewModel
                                                 break;
 
                                             case ("DisconnectDevice"):
-                                                KLboxModel.SerialParaInterface.ShutDown();
+                                                if (KLboxModel.SerialParaInterface != null)
+                                                    KLboxModel.SerialParaInterface.ShutDown();
                                                 KLboxModel.DeInitializeHespDevice();
                                                 break;
                                         }
@@ -2439,7 +2446,8 @@ namespace KLboxInbetriebnahme.ViewModel
                                                 break;
 
                                             case ("DisconnectDevice"):
-                                                KLboxModel.SerialParaInterface.ShutDown();
+                                                if (KLboxModel.SerialParaInterface != null)
+                                                    KLboxModel.SerialParaInterface.ShutDown();
                                                 KLboxModel.DeInitializeHespDevice();
                                                 break;
                                         }
@@ -2667,6 +2675,7 @@ namespace KLboxInbetriebnahme.ViewModel
                     OnPropertyChanged("IsBackButtonVisible");
                     OnPropertyChanged("IsHomeButtonVisible");
                     KLboxModel = KLboxInbetriebnahme.Model.Model.AddDokumentationParameter(KLboxModel, "Dokumentation");
+                    KLboxModel.SerialInterfacePortString = SelectedSerialPort;
                     KLboxModel.Initialize(paraInt, KLboxDev);//Model update
                     
 
