@@ -126,9 +126,9 @@ namespace KLboxInbetriebnahme.Generic
 
             foreach (ParameterBase p in _parameterList)
             {
-                // Nur Werte des angeschlossenen Geräts; Werte des Zusatzgeräts (Zugriffsart 1)
-                // gehören nicht in dessen Datensatz.
-                if (p.ParaId == 0 || p.DeviceParameterAccessType != 0)
+                // Nur Einstellungen (keine Messwerte) des angeschlossenen Geräts; Werte des
+                // Zusatzgeräts (Zugriffsart 1) gehören nicht in dessen Datensatz.
+                if (!(p is EditableParameterBase) || p.ExcludedFromProtocoll || p.ParaId == 0 || p.DeviceParameterAccessType != 0)
                     continue;
 
                 uint value;

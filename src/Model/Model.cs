@@ -444,7 +444,7 @@ namespace KLboxInbetriebnahme.Model
         
         public void WriteToFile(string path)
         {
-            using (TextWriter sw = new StreamWriter(path, false, Encoding.Default))
+            using (TextWriter sw = new StreamWriter(path, false, Encoding.Latin1))
             {
                 XmlSerializer serializer2 = new XmlSerializer(typeof(Model));
                 serializer2.Serialize(sw, this);

@@ -9,7 +9,7 @@ namespace KLboxInbetriebnahme.Model
     /// Ein eingelerntes Funkgerät (EnOcean). Alles liegt unter ParaId: Sub 0 Sensor-ID (0 = Platz
     /// frei), Sub 1 Sensorname. WriteToDevice führt ParameterCommand aus: SubmitSensorName schreibt
     /// InputValue auf Sub 1, DeleteDevice schreibt 0 auf Sub 0 und gibt den Platz frei.
-    /// Value ist der Sensorname.
+    /// Value ist der Sensorname, bei freiem Platz leer.
     /// </summary>
     [Serializable]
     public class ParameterEnOceanDeviceEdit : EditableParameterBase
@@ -55,6 +55,7 @@ namespace KLboxInbetriebnahme.Model
             {
                 _sensorId = value;
                 OnPropertyChanged("SensorId");
+                OnPropertyChanged("Value");
             }
         }
 
@@ -80,6 +81,8 @@ namespace KLboxInbetriebnahme.Model
         {
             get
             {
+                if (SensorId == "0")
+                    return "";
                 return SensorName;
             }
         }

@@ -7,7 +7,8 @@ using HERMES.Interface;
 namespace KLboxInbetriebnahme.Model
 {
     /// <summary>
-    /// Zahlenwert des Geräts. Der Rohwert ist invarianter Text ("21.5"), angezeigt über Format.
+    /// Zahlenwert des Geräts. Der Rohwert ist Text in der aktuellen Kultur (wie ihn die
+    /// Gerätebibliothek liefert), angezeigt über Format.
     /// Änderung mit + / - in Schritten von Step oder als getippter Text, jeweils in Min..Max.
     /// </summary>
     [Serializable]
@@ -55,7 +56,7 @@ namespace KLboxInbetriebnahme.Model
                 _isLocalOkButtonVisible = float.TryParse(value.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out input)
                     && input >= Min && input <= Max;
                 if (_isLocalOkButtonVisible)
-                    RawValue = input.ToString(CultureInfo.InvariantCulture);
+                    RawValue = input.ToString();
                 OnPropertyChanged("InputValue");
             }
         }
@@ -83,13 +84,13 @@ namespace KLboxInbetriebnahme.Model
         public override void ValueIncrement()
         {
             if (CanIncrement())
-                RawValue = ((float)NextValue(Step)).ToString(CultureInfo.InvariantCulture);
+                RawValue = ((float)NextValue(Step)).ToString();
         }
 
         public override void ValueDecrement()
         {
             if (CanDecrement())
-                RawValue = ((float)NextValue(-Step)).ToString(CultureInfo.InvariantCulture);
+                RawValue = ((float)NextValue(-Step)).ToString();
         }
 
         public override void ReadFromDevice(Device dev, ParameterCrawler crawler)
@@ -98,12 +99,12 @@ namespace KLboxInbetriebnahme.Model
         }
 
         /// <summary>
-        /// Zahl aus invariantem Text; nicht lesbarer Text gilt als 0.
+        /// Zahl aus Text in der aktuellen Kultur; nicht lesbarer Text gilt als 0.
         /// </summary>
         protected static float ParseFloat(string text)
         {
             float value = 0;
-            float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+            float.TryParse(text, out value);
             return value;
         }
 

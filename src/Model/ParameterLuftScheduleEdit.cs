@@ -346,15 +346,26 @@ namespace KLboxInbetriebnahme.Model
         /// </summary>
         public void CreateGraphDataFromSchedule(ZeitprogrammLuftTag Tag)
         {
-            // Each segment gets four points: at its start time from 0 up to its air level, and at
-            // its end back down to 0. A segment ends where the next one starts, the last at 1440.
+            // Each active segment gets four points: at its start time from 0 up to its air level,
+            // and at its end back down to 0. It ends where the next active segment starts, the
+            // last at 1440. A deactivated segment (level 0xFF) gets no points.
             MultiDataValue[][] graphData = new MultiDataValue[6][];
 
             for (int seg = 0; seg < graphData.Length; seg++)
             {
+                graphData[seg] = new MultiDataValue[0];
+                if (Tag.Segment[seg].LuftStufe == 0xFF)
+                    continue;
+
                 ushort ende = 1440;
-                if (seg < graphData.Length - 1)
-                    ende = Tag.Segment[seg + 1].StartZeit;
+                for (int next = seg + 1; next < graphData.Length; next++)
+                {
+                    if (Tag.Segment[next].LuftStufe != 0xFF)
+                    {
+                        ende = Tag.Segment[next].StartZeit;
+                        break;
+                    }
+                }
 
                 graphData[seg] = new MultiDataValue[]
                 {

@@ -7,7 +7,9 @@ using System.Globalization;
 namespace HERMES.Interface
 {
     /// <summary>
-    /// One parameter of a simulated device: its sub values as invariant-culture text.
+    /// One parameter of a simulated device: its sub values, kept as invariant-culture text. Text
+    /// is handed out and taken in with the current culture's decimal mark, as the device library
+    /// hands numbers over.
     /// A command parameter reads back "0" once the device has carried the command out, that is at
     /// the next ReadFromDevice() after a write.
     /// </summary>
@@ -33,7 +35,7 @@ namespace HERMES.Interface
         {
             lock (sync)
             {
-                return values.Count > 0 ? values[0] : "";
+                return values.Count > 0 ? ToCurrentCulture(values[0]) : "";
             }
         }
 
@@ -85,6 +87,7 @@ namespace HERMES.Interface
         public void WriteToDevice(string value, ushort sub)
         {
             CheckConnected();
+            value = ToInvariant(value);
             lock (sync)
             {
                 while (values.Count <= sub)
@@ -136,15 +139,46 @@ namespace HERMES.Interface
         }
 
         /// <summary>
-        /// Text to T with the invariant culture; empty text is default(T) (a string stays empty).
+        /// Text to T with the invariant culture; empty text is default(T). A string is handed out
+        /// with the current culture's decimal mark.
         /// </summary>
         internal static T ConvertText<T>(string text)
         {
-            if (string.IsNullOrEmpty(text) && typeof(T) != typeof(string))
+            if (typeof(T) == typeof(string))
+            {
+                return (T)(object)ToCurrentCulture(text);
+            }
+            if (string.IsNullOrEmpty(text))
             {
                 return default(T);
             }
             return (T)Convert.ChangeType(text, typeof(T), CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// A number in invariant text ("8.5") in the current culture's form ("8,5"); other text as it is.
+        /// </summary>
+        private static string ToCurrentCulture(string text)
+        {
+            double number;
+            if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+            {
+                return text.Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            }
+            return text;
+        }
+
+        /// <summary>
+        /// A number in the current culture's form back to invariant text; other text as it is.
+        /// </summary>
+        private static string ToInvariant(string text)
+        {
+            double number;
+            if (double.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out number))
+            {
+                return text.Replace(NumberFormatInfo.CurrentInfo.NumberDecimalSeparator, ".");
+            }
+            return text;
         }
 
         private static string ToText<T>(T value)

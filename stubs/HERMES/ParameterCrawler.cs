@@ -56,14 +56,15 @@ namespace HERMES.Interface
         }
 
         /// <summary>
-        /// The text of one sub id; "" when the device or the sub lacks it.
+        /// The text of one sub id (a number with the current culture's decimal mark); "" when the
+        /// device or the sub lacks it.
         /// </summary>
         public string RawValue(ushort id, ushort sub, bool x)
         {
             string[] texts;
             if (snapshot.TryGetValue(id, out texts) && sub < texts.Length)
             {
-                return texts[sub];
+                return Parameter.ConvertText<string>(texts[sub]);
             }
             return "";
         }
