@@ -3,14 +3,10 @@ using System;
 namespace KLboxInbetriebnahme.Model
 {
     /// <summary>
-    /// Auswahl mit einem Bestätigungstext aus dem Inhalt.
+    /// Auswahl mit Bestätigung; fügt ParameterMultiState nichts hinzu.
     /// </summary>
     [Serializable]
     public class ParameterMultiStateWithConfirmation : ParameterMultiState
     {
-        /// <summary>
-        /// Bestätigungstext.
-        /// </summary>
-        public string ActualMessage { get; set; }
     }
 }

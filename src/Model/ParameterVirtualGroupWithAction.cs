@@ -44,10 +44,5 @@ namespace KLboxInbetriebnahme.Model
         /// Aktionen beim Verlassen der Gruppe.
         /// </summary>
         public List<ParameterGroupAction> ActionOnLeave { get; set; }
-
-        /// <summary>
-        /// Meldung, die die Meldungsansicht zu dieser Gruppe zeigt.
-        /// </summary>
-        public string ActualMessage { get; set; }
     }
 }
