@@ -19,7 +19,6 @@ namespace KLboxInbetriebnahme.Model
         private bool _isSearchModeActive;
         private string _receivedSensorId;
         private string _startAddrString;
-        private string _sensorName;
 
         // The text being typed is kept in an object that ShallowCopy shares, so the edit copy on
         // which the view model asks IsLocalOkButtonVisible sees the text typed on the original.
@@ -102,23 +101,6 @@ namespace KLboxInbetriebnahme.Model
         }
 
         /// <summary>
-        /// Sensorname im Gerät.
-        /// </summary>
-        [XmlIgnore]
-        public string SensorName
-        {
-            get
-            {
-                return _sensorName;
-            }
-            set
-            {
-                _sensorName = value;
-                OnPropertyChanged("SensorName");
-            }
-        }
-
-        /// <summary>
         /// Stand der Suche für die Anzeige, mit dem empfangenen Sensor, sobald einer da ist.
         /// </summary>
         public override string Value
@@ -160,7 +142,6 @@ namespace KLboxInbetriebnahme.Model
             IsSearchModeActive = crawler.RawValue(ParaId, 0, false) == "1";
             ReceivedSensorId = crawler.RawValue(ParaId, 1, false);
             StartAddrString = crawler.RawValue(ParaId, 2, false);
-            SensorName = crawler.RawValue(ParaId, 3, false);
         }
 
         public override void WriteToDevice(Device dev)
