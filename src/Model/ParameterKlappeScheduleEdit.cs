@@ -15,11 +15,6 @@ namespace KLboxInbetriebnahme.Model
     public class ParameterKlappeScheduleEdit : EditableParameterBase
     {
         /// <summary>
-        /// Enthaltener Zeitprogrammtyp
-        /// </summary>
-        public ZpKlappeSelectedElementType ZpElemtenType;
-
-        /// <summary>
         /// Aktueller Status (Tag,Segment,etc.)
         /// </summary>
         public ZpViewState_e ViewState;
@@ -48,21 +43,8 @@ namespace KLboxInbetriebnahme.Model
         /// </summary>
         public ParameterKlappeScheduleEdit()
         {
-            // ReadFromDevice and the day and segment getters index into this object without a null
-            // check.
+            // ReadFromDevice and the day getter index into this object without a null check.
             ZeitprogrammDaten = new ZeitprogrammKlappe();
-        }
-
-
-
-        /// <summary>
-        /// Ermittelt den aktuell ausgewählten Tag.
-        /// </summary>
-        public ParameterValueStateSelection ActualState()
-        {
-            // Returns the entry whose Key equals RawValue, or null when none matches.
-            // ParameterStatesSelection must be set before any of the day members are used.
-            return ParameterStatesSelection.FirstOrDefault(x => x.Key == RawValue);
         }
 
 
@@ -119,93 +101,7 @@ namespace KLboxInbetriebnahme.Model
 
                 return tmpSeltectedDays;
             }
-
-            set
-            {
-                _auswahlTageBoolean = value;
-            }
         }
-
-
-        /// <summary>
-        /// Hält eventuell ein im Zeitschloss gesetztes Datum.
-        /// </summary>
-        private bool[] _auswahlTageBoolean;
-
-
-
-        /// <summary>
-        /// Liefert die gesetzten Tage als Auswahl an, die angezeigt werden können.
-        /// </summary>
-        public string AuswahlTage
-        {
-            get
-            {
-                string strAnzeige = "";
-
-                List<ParameterValueStateSelection> list = new List<ParameterValueStateSelection>();
-                list.AddRange(ParameterStatesSelection.Where(x => x.Selected));
-
-                // More than three selected days are shown as short codes taken from the key. Up to
-                // three use each entry's own Value text. Example: keys 1, 2, 3, 4 give
-                // "Mo,Di,Mi,Do".
-                if (list.Count > 3)
-                {
-                    for (int i = 0; i < list.Count; i++)
-                    {
-                        if (i != 0)
-                            strAnzeige += ",";
-
-                        // A key outside 0 to 6 adds no text, but the separator before it is still
-                        // written.
-                        switch (list[i].Key)
-                        {
-                            case "0": strAnzeige += "So";
-                                break;
-                            case "1": strAnzeige += "Mo";
-                                break;
-                            case "2": strAnzeige += "Di";
-                                break;
-                            case "3": strAnzeige += "Mi";
-                                break;
-                            case "4": strAnzeige += "Do";
-                                break;
-                            case "5": strAnzeige += "Fr";
-                                break;
-                            case "6": strAnzeige += "Sa";
-                                break;
-                            default: break;
-                        }
-                    }
-                }
-                else
-                {
-                    for (int i = 0; i < list.Count; i++)
-                    {
-                        if (i != 0)
-                            strAnzeige += ",";
-
-                        strAnzeige += list[i].Value;
-                    }
-                }
-
-                return strAnzeige;
-            }
-        }
-
-
-
-        /// <summary>
-        /// Aktuelles Segment 1 des aktuell ausgewählten Tages <see cref="ZeitprogrammAktuellerTag"/>
-        /// </summary>
-        public ZeitProgrammSegment AktuellesSegment1 { get { return ZeitprogrammAktuellerTag.Segment[0]; } }
-
-
-
-        /// <summary>
-        /// Aktuelles Segment 2 des aktuell ausgewählten Tages <see cref="ZeitprogrammAktuellerTag"/>
-        /// </summary>
-        public ZeitProgrammSegment AktuellesSegment2 { get { return ZeitprogrammAktuellerTag.Segment[1]; } }
 
 
 
