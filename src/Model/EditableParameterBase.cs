@@ -1,10 +1,13 @@
 using System;
 
+using HERMES.Interface;
+
 namespace KLboxInbetriebnahme.Model
 {
     /// <summary>
     /// Basis aller Parameter, die der Installateur ändern kann. Typen mit Zahlenwert überschreiben
-    /// die Schritte für + und -, alle anderen lassen sie gesperrt.
+    /// die Schritte für + und -, alle anderen lassen sie gesperrt. ReadFromDevice liest RawValue
+    /// unter ParaId/SubId; Typen mit anderem Aufbau überschreiben es.
     /// </summary>
     [Serializable]
     public abstract class EditableParameterBase : ParameterBase
@@ -25,6 +28,11 @@ namespace KLboxInbetriebnahme.Model
         public virtual bool CanDecrement()
         {
             return false;
+        }
+
+        public override void ReadFromDevice(Device dev, ParameterCrawler crawler)
+        {
+            RawValue = crawler.RawValue(ParaId, SubId, false);
         }
     }
 }

@@ -1,7 +1,5 @@
 using System;
 
-using HERMES.Interface;
-
 namespace KLboxInbetriebnahme.Model
 {
     /// <summary>
@@ -38,11 +36,6 @@ namespace KLboxInbetriebnahme.Model
         public override void ValueDecrement()
         {
             RawValue = "0";
-        }
-
-        public override void ReadFromDevice(Device dev, ParameterCrawler crawler)
-        {
-            RawValue = crawler.RawValue(ParaId, SubId, false);
         }
     }
 }

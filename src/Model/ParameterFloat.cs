@@ -2,8 +2,6 @@ using System;
 using System.Globalization;
 using System.Xml.Serialization;
 
-using HERMES.Interface;
-
 namespace KLboxInbetriebnahme.Model
 {
     /// <summary>
@@ -91,11 +89,6 @@ namespace KLboxInbetriebnahme.Model
         {
             if (CanDecrement())
                 RawValue = ((float)NextValue(-Step)).ToString();
-        }
-
-        public override void ReadFromDevice(Device dev, ParameterCrawler crawler)
-        {
-            RawValue = crawler.RawValue(ParaId, SubId, false);
         }
 
         /// <summary>

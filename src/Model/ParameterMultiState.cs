@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using HERMES.Interface;
-
 namespace KLboxInbetriebnahme.Model
 {
     /// <summary>
@@ -35,11 +33,6 @@ namespace KLboxInbetriebnahme.Model
                     return "-";
                 return state.Value;
             }
-        }
-
-        public override void ReadFromDevice(Device dev, ParameterCrawler crawler)
-        {
-            RawValue = crawler.RawValue(ParaId, SubId, false);
         }
     }
 }

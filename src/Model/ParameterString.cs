@@ -29,11 +29,6 @@ namespace KLboxInbetriebnahme.Model
             get { return RawValue; }
         }
 
-        public override void ReadFromDevice(Device dev, ParameterCrawler crawler)
-        {
-            RawValue = crawler.RawValue(ParaId, SubId, false);
-        }
-
         public override void WriteToDevice(Device dev)
         {
             dev.Parameters[ParaId].WriteToDevice(SelectedValue, SubId);

@@ -40,11 +40,6 @@ namespace KLboxInbetriebnahme.Model
             }
         }
 
-        public override void ReadFromDevice(Device dev, ParameterCrawler crawler)
-        {
-            RawValue = crawler.RawValue(ParaId, SubId, false);
-        }
-
         public override void WriteToDevice(Device dev)
         {
             ushort minutes = (ushort)(SelectedTime.Hours * 60 + SelectedTime.Minutes);
