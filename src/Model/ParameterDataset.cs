@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 
 namespace KLboxInbetriebnahme.Model
 {
@@ -7,21 +6,7 @@ namespace KLboxInbetriebnahme.Model
     /// Auswahl eines Datensatzes: der Gerätewert ist der Key des gewählten Zustands.
     /// </summary>
     [Serializable]
-    public class ParameterDataset : EditableParameterBase
+    public class ParameterDataset : ParameterMultiState
     {
-        public List<ParameterValueState> ParameterStates { get; set; }
-
-        public override string Value
-        {
-            get
-            {
-                foreach (ParameterValueState state in ParameterStates)
-                {
-                    if (state.Key == RawValue)
-                        return state.Value;
-                }
-                return "-";
-            }
-        }
     }
 }
