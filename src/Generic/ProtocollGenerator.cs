@@ -17,8 +17,6 @@ namespace KLboxInbetriebnahme.Generic
     /// </summary>
     public class ProtocollGenerator
     {
-        private const string InvalidFileNameChars = "\\/:*?\"<>|";
-
         private Device _device;
         private string _folder;
         private ParameterInbetriebnahmeAbschluss _abschluss;
@@ -52,16 +50,8 @@ namespace KLboxInbetriebnahme.Generic
             string deviceName = _device.Name;
             if (deviceName == null)
                 deviceName = "";
-            // Zeichen, die unter Windows in Dateinamen nicht erlaubt sind, fallen weg (auf jedem System gleich).
-            string fileDeviceName = "";
-            foreach (char c in deviceName)
-            {
-                if (c < 32 || InvalidFileNameChars.IndexOf(c) >= 0)
-                    continue;
-                fileDeviceName += c;
-            }
 
-            string baseName = "Inbetriebnahmeprotokoll_" + fileDeviceName + "_" + now.ToString("yyyyMMdd_HHmmss", CultureInfo.InvariantCulture);
+            string baseName = "Inbetriebnahmeprotokoll_" + deviceName + "_" + now.ToString("yyyyMMdd_HHmmss", CultureInfo.InvariantCulture);
 
             // OrderBy ist stabil: Parameter mit gleichem SortIndex behalten ihre Reihenfolge.
             List<ParameterBase> sortedList = _parameterList.OrderBy(p => p.SortIndex).ToList();
