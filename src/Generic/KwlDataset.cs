@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Xml.Serialization;
 
 namespace KLboxInbetriebnahme.Generic
 {
@@ -30,18 +28,6 @@ namespace KLboxInbetriebnahme.Generic
             public ushort ParameterSubId { get; set; }
 
             public uint Werkseinstellungen { get; set; }
-        }
-
-        /// <summary>
-        /// Schreibt den Datensatz als XML in die Datei path.
-        /// </summary>
-        public static void Save(ExportDataStructure data, string path)
-        {
-            XmlSerializer serializer = new XmlSerializer(typeof(ExportDataStructure));
-            using (FileStream stream = new FileStream(path, FileMode.Create))
-            {
-                serializer.Serialize(stream, data);
-            }
         }
     }
 }

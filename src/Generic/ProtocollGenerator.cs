@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Xml.Serialization;
 
 using iTextSharp.text;
 using iTextSharp.text.pdf;
@@ -142,7 +143,11 @@ namespace KLboxInbetriebnahme.Generic
                 data.ParameterData.Add(entry);
             }
 
-            KwlDataset.Save(data, path);
+            XmlSerializer serializer = new XmlSerializer(typeof(KwlDataset.ExportDataStructure));
+            using (FileStream stream = new FileStream(path, FileMode.Create))
+            {
+                serializer.Serialize(stream, data);
+            }
         }
 
         private static void AddRow(PdfPTable table, string label, string text, Font font)
