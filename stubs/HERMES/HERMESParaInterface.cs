@@ -89,7 +89,7 @@ namespace HERMES.Interface
         /// <summary>
         /// The folder of the device files.
         /// </summary>
-        public static string DeviceDirectory()
+        private static string DeviceDirectory()
         {
             string dir = Environment.GetEnvironmentVariable(DeviceDirVariable);
             if (string.IsNullOrEmpty(dir))

@@ -9,7 +9,7 @@ namespace HERMES.Parametereditor
     /// </summary>
     public class PlugInParametereditor
     {
-        public HERMESParaInterface ParaInterface { get; private set; }
+        private HERMESParaInterface ParaInterface;
 
         public void Initialize(HERMESParaInterface paraInterface, object x)
         {
