@@ -1021,9 +1021,10 @@ namespace KLboxInbetriebnahme.ViewModel
 
                     else if (parameterBase.GetType() == typeof(ParameterKlappeScheduleShow))
                     {
-                        // The day-selection state is read from the copy, but only the original
-                        // moves to SHOW_PLOT. Back tests the original to return to day selection.
-                        if (((ParameterKlappeScheduleShow)parameterBase).ViewState == ZpViewState_e.ZP_VIEW_STATE_DAY_SELECTION)
+                        // The state is read from the original, which moves to SHOW_PLOT, as for
+                        // the edit schedules: OK on the plot leaves. Back tests the original to
+                        // return to day selection.
+                        if (((ParameterKlappeScheduleShow)SelectedParameter).ViewState == ZpViewState_e.ZP_VIEW_STATE_DAY_SELECTION)
                         {
                             SelectedZpKlappe.Tag = ((ParameterKlappeScheduleShow)parameterBase).ZeitprogrammAktuellerTag.DeepClone();
                             SelectedZpKlappe.AuswahlTage = ((ParameterKlappeScheduleShow)parameterBase).AuswahlTageBoolean.DeepClone();
@@ -1045,7 +1046,7 @@ namespace KLboxInbetriebnahme.ViewModel
                     }
                     else if (parameterBase.GetType() == typeof(ParameterLuftScheduleShow))
                     {
-                        if (((ParameterLuftScheduleShow)parameterBase).ViewState == ZpViewState_e.ZP_VIEW_STATE_DAY_SELECTION)
+                        if (((ParameterLuftScheduleShow)SelectedParameter).ViewState == ZpViewState_e.ZP_VIEW_STATE_DAY_SELECTION)
                         {
                             SelectedZpLuft.Tag = ((ParameterLuftScheduleShow)parameterBase).ZeitprogrammAktuellerTag.DeepClone();
                             SelectedZpLuft.AuswahlTage = ((ParameterLuftScheduleShow)parameterBase).AuswahlTageBoolean.DeepClone();
