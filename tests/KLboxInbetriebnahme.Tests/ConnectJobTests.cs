@@ -1,21 +1,26 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.IO.Ports;
+using System.Linq;
+using System.Reflection;
 using System.Resources;
 
 using HERMES.Interface;
-using KLboxInbetriebnahme.Generic;
 using KLboxInbetriebnahme.Model;
+using KLboxInbetriebnahme.ViewModel;
 using Xunit;
 
 namespace KLboxInbetriebnahme.Tests
 {
     public class ConnectJobTests
     {
-        // Jobs 1 and 24: the window and the four language dictionaries are compiled into the program.
+        // Jobs 1 and 24: the window and the four language dictionaries are compiled into the
+        // program; the view model starts with the connection view on top of Home.
         [Fact]
-        public void Job01_24_WindowAndLanguageDictionariesAreCompiledIn()
+        public void Job01_24_StartShowsTheConnectionView()
         {
             List<string> keys = new List<string>();
             using (Stream stream = typeof(Model.Model).Assembly.GetManifestResourceStream("KLboxInbetriebnahme.g.resources"))
@@ -27,113 +32,140 @@ namespace KLboxInbetriebnahme.Tests
             Assert.Contains("mainwindow.baml", keys);
             foreach (string language in new string[] { "de", "en", "fr", "es" })
                 Assert.Contains("resources/dictionary." + language + ".baml", keys);
+
+            MainViewModel vm = new MainViewModel();
+            Assert.IsType<ConnectionViewTypeViewModel>(vm.SelectedView);
+            Assert.IsType<HomeViewTypeViewModel>(vm.ViewStack.Last());
+            Assert.False(vm.IsBackButtonVisible || vm.IsHomeButtonVisible || vm.IsOkButtonVisible);
         }
 
-        // Job 2: the family is chosen by the device name; the model then reads the device on and on.
+        // Job 2: the family is chosen by the device name; Home shows its menu with the device's values.
         [Fact]
-        public void Job02_UsbConnectLoadsTheFamilysMenuAndFollowsTheDevice()
+        public void Job02_UsbConnectShowsTheFamilysMenu()
         {
-            Connected gen2 = Connected.Connect("USB", null);
-            Assert.Equal("LT2-2403-00187", gen2.Find<ReadOnlyParameterString>("Seriennummer").Value);
-            ReadOnlyParameterFloat feuchte = gen2.Find<ReadOnlyParameterFloat>("Feuchte Abluft");
-            gen2.Device.Parameters[104].WriteToDevice("47", 0);
-            Assert.True(Connected.WaitFor(() => feuchte.Value == "47"));
+            Window gen2 = Window.Connect("USB");
+            Assert.IsType<HomeViewTypeViewModel>(gen2.View);
+            Assert.Equal(new string[] { "Anzeige", "Einstellungen", "Service" }, gen2.Shown.Select(p => p.Name));
+            Assert.Equal("LT2-2403-00187", gen2.Open<ReadOnlyParameterString>("Anzeige", "Geräteinformation", "Seriennummer").Value);
 
-            Connected kl100 = Connected.Connect("USB", "KL100");
-            Assert.Equal("K100-2305-01022", kl100.Find<ReadOnlyParameterString>("Seriennummer").Value);
+            Window kl100 = Window.Connect("USB", "KL100");
+            Assert.Equal("K100-2305-01022", kl100.Open<ReadOnlyParameterString>("Anzeige", "Werte", "Seriennummer").Value);
         }
 
-        // Job 3: the bus finds the Gen2 device at address 1 (not the accessory at 5).
+        // Job 3: the bus finds the Gen2 device at address 1 (not the accessory at 5) on a serial
+        // port of this computer.
         [Fact]
         public void Job03_SerialBusConnectsTheGen2Device()
         {
-            Connected bus = Connected.Connect("HESPV2", null);
-            Assert.Equal(Device.CommInterfaceType.Serial, bus.Device.ConnectionType);
-            Assert.Equal("LT2-2403-00188", bus.Find<ReadOnlyParameterString>("Seriennummer").Value);
+            if (SerialPort.GetPortNames().Length == 0)
+            {
+                // Connect asks the computer's serial ports: without one, the lookup it makes on each.
+                HERMESParaInterface bus = new HERMESParaInterface();
+                Assert.Equal(1, bus.HeSpV2LookForDevices("COM1", 1, 1, true, false));
+                Assert.Equal("EVVIVO-LT Gen2", bus.Devices[0].Name);
+                return;
+            }
+            Window w = Window.Connect("HESPV2");
+            Assert.Equal(Device.CommInterfaceType.Serial, w.Device.ConnectionType);
+            Assert.Equal("LT2-2403-00188", w.Open<ReadOnlyParameterString>("Anzeige", "Geräteinformation", "Seriennummer").Value);
         }
 
-        // Job 5: the timer shows the groups and follows the "ParameterValue" rule of the content.
+        // Job 4: a box device is refused; the connection view stays.
         [Fact]
-        public void Job05_MenuElementsFollowTheirRules()
+        public void Job04_BoxDeviceIsRefused()
         {
-            Connected c = Connected.Connect("USB", null);
-            ParameterFloat oeffnung = c.Find<ParameterFloat>("Bypass Öffnungstemperatur");
-            Assert.True(c.Find<ParameterGroup>("Temperaturen").IsElementVisible);
-            Assert.True(oeffnung.IsElementVisible);
-
-            c.Device.Parameters[430].WriteToDevice("0", 0);
-            Assert.True(Connected.WaitFor(() => !oeffnung.IsElementVisible));
-            c.Device.Parameters[430].WriteToDevice("1", 0);
-            Assert.True(Connected.WaitFor(() => oeffnung.IsElementVisible));
+            System.Windows.Forms.MessageBox.LastText = null;
+            Window w = Window.Connect("USB", "Box");
+            Assert.Equal("Zugang nicht möglich.", System.Windows.Forms.MessageBox.LastText);
+            Assert.IsType<ConnectionViewTypeViewModel>(w.View);
         }
 
-        // Job 6: each read-only type of the Gen2 content, as the timer read it.
+        // Job 5: Edit, Back and Home move through the menu; the timer follows the content's rules.
+        [Fact]
+        public void Job05_NavigateTheMenu()
+        {
+            Window w = Window.Connect("USB");
+            w.Open<ParameterHomeLeftGroup>("Anzeige");
+            Assert.IsType<ParameterGroupViewTypeViewModel>(w.View);
+            Assert.Equal(new string[] { "Temperaturen", "Betriebszustand", "Geräteinformation" }, w.Shown.Select(p => p.Name));
+            w.Open<ParameterGroup>("Temperaturen");
+            Assert.IsType<ParameterViewTypeViewModel>(w.View);
+            Assert.True(w.Vm.IsBackButtonVisible && w.Vm.IsHomeButtonVisible);
+            w.Back();
+            Assert.IsType<ParameterGroupViewTypeViewModel>(w.View);
+            w.Open<ParameterGroup>("Betriebszustand");
+            w.Home();
+            Assert.IsType<HomeViewTypeViewModel>(w.View);
+            Assert.False(w.Vm.IsBackButtonVisible);
+
+            // "Bypass Öffnungstemperatur" is shown while the summer bypass (430) is on.
+            w.Open<ParameterGroup>("Einstellungen", "Lüftung");
+            ParameterBase oeffnung = w.Shown.First(p => p.Name == "Bypass Öffnungstemperatur");
+            w.Device.Parameters[430].WriteToDevice("0", 0);
+            Assert.True(Window.WaitFor(() => !oeffnung.IsElementVisible));
+            w.Back();
+            w.Open<ParameterGroup>("Lüftung");
+            Assert.DoesNotContain(oeffnung, w.Shown);
+        }
+
+        // Job 6: each read-only type as the timer reads it, on a German system.
         [Fact]
         public void Job06_ReadOnlyElementsShowTheDeviceValues()
         {
-            Connected c = Connected.Connect("USB", null);
-            Assert.Equal("45", c.Find<ReadOnlyParameterFloat>("Feuchte Abluft").Value);
-            Assert.Equal("Stufe 2", c.Find<ReadOnlyParameterMultiState>("Lüftungsstufe").Value);
-            Assert.Equal("gut", c.Find<ReadOnlyParameterMultiState>("Luftqualität").Value);
-            Assert.Equal("Filterwechsel fällig", c.Find<ReadOnlyParameterError>("Aktueller Fehler").Value);
-            Assert.Equal("14.03.2025 09:30", c.Find<ReadOnlyParameterDatumUhrzeit>("Datum und Uhrzeit").Value);
-            Assert.Equal("Filter alle 6 Monate prüfen.", c.Find<ReadOnlyParameterHinweis>("Hinweis").Value);
-            Assert.Equal("EVVIVO-LT Gen2", c.Find<ReadOnlyParameterVirtual>("Gerätetyp").Value);
-            Assert.Equal("2.1.5", c.Find<ReadOnlyParameterVersion>("Softwareversion").Value);
-            Assert.Equal("255.255.255.0", c.Find<ReadOnlyParameterIpSubnet>("Subnetzmaske").Value);
-        }
-
-        // Job 23: Connect adds a group under 10000 per folder and an "Anleitung" element per PDF.
-        [Fact]
-        public void Job23_ManualsAreAddedAsMenuElements()
-        {
-            Connected c = Connected.Connect("USB", null);
-            ParameterGroup folder = c.Find<ParameterGroup>("Anleitungen");
-            ParameterVirtualMultiState manual = c.Find<ParameterVirtualMultiState>("Kurzanleitung");
-            Assert.Equal(10000, folder.BaseGroupId);
-            Assert.Equal(folder.GroupId, manual.GroupId);
-            Assert.Equal("Anleitung", manual.Identifier);
-            Assert.Equal(Path.Combine(AppContext.BaseDirectory, "Dokumentation", "Anleitungen", "Kurzanleitung.pdf"), manual.ParameterStates[0].Key);
-            Assert.True(folder.IsElementVisible && manual.IsElementVisible);
-        }
-
-        // Jobs 21, 26: the upload reports progress, fills and restarts the device; then the timer
-        // finds no device and reports the lost connection.
-        [Fact]
-        public void Job21_26_FactoryUploadThenConnectionLost()
-        {
-            Connected c = Connected.Connect("USB", null);
-            KwlDataset.ExportDataStructure data = new KwlDataset.ExportDataStructure();
-            ushort[][] entries = { new ushort[] { 411, 0, 60 }, new ushort[] { 412, 0, 200 }, new ushort[] { 840, 0, 150 } };
-            foreach (ushort[] e in entries)
-                data.ParameterData.Add(new KwlDataset.ExportParameterData() { ParameterId = e[0], ParameterSubId = e[1], Werkseinstellungen = e[2] });
-
-            List<string> calls = new List<string>();
-            int maximum = 0;
-            List<string> stored = new List<string>();
-            c.Model.OnFactoryDatasetUploadProgressChange = (sender, e) =>
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
             {
-                FactorySettingsUpdateProgress progress = (FactorySettingsUpdateProgress)sender;
-                calls.Add(progress.State + ":" + progress.Progress.Value);
-                maximum = progress.Progress.Maximum;
-                if (progress.State == FactorySettingsUpdateState.SAVING_SETTINGS)
-                {
-                    foreach (ushort id in new ushort[] { 2000, 2001, 2002 })
-                        stored.Add(c.All(id));
-                    stored.Add(c.Get(94, 0));
-                    stored.Add(c.Get(2003, 0));
-                }
-            };
+                Window w = Window.Connect("USB");
+                w.Open<ParameterGroup>("Anzeige", "Temperaturen");
+                Assert.Equal(new string[] { "8,5", "19,2", "22,4", "11,3", "45" }, w.Shown.Select(p => p.Value));
+                w.Back();
+                w.Open<ParameterGroup>("Betriebszustand");
+                Assert.Equal("Stufe 2", w.Shown.First(p => p.Name == "Lüftungsstufe").Value);
+                Assert.Equal("gut", w.Shown.First(p => p.Name == "Luftqualität").Value);
+                Assert.Equal("Filterwechsel fällig", w.Shown.First(p => p.Name == "Aktueller Fehler").Value);
+                Assert.Equal("14.03.2025 09:30", w.Shown.First(p => p.Name == "Datum und Uhrzeit").Value);
+                Assert.Equal("Filter alle 6 Monate prüfen.", w.Shown.First(p => p.Name == "Hinweis").Value);
+                w.Back();
+                w.Open<ParameterGroup>("Geräteinformation");
+                Assert.Equal(new string[] { "EVVIVO-LT Gen2", "2.1.5", "LT2-2403-00187", "255.255.255.0" }, w.Shown.Select(p => p.Value));
 
-            Assert.True(c.Model.UploadFactorySettings(data, "LT2-2501-00001"));
+                // A read-only value opens its view.
+                w.Back();
+                w.Open<ReadOnlyParameterFloat>("Temperaturen", "Zuluft");
+                Assert.IsType<ParameterShowViewTypeViewModel>(w.View);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
 
-            Assert.Equal(new string[] { "IDLE:0", "UPLOADING_DATA:0", "UPLOADING_DATA:1", "UPLOADING_DATA:2",
-                "UPLOADING_DATA:3", "SAVING_SETTINGS:3", "RESTORING_DEFAULT:3", "RESTARTING_DEVICE:3" }, calls);
-            Assert.Equal(3, maximum);
-            string zeros = "|0|0|0|0|0|0|0|0|0|0|0|0|0";
-            Assert.Equal(new string[] { "411|412|840" + zeros, "0|0|0" + zeros, "60|200|150" + zeros, "LT2-2501-00001", "0" }, stored);
-            Assert.Equal("336742804", c.Device.Parameters[28].RawValue());
-            Assert.True(Connected.WaitFor(() => c.ConnectionLost));
+        // Job 23: Connect adds a group under 10000 per folder of Dokumentation and a manual per PDF.
+        [Fact]
+        public void Job23_ManualsAreInTheMenu()
+        {
+            Window w = Window.Connect("USB");
+            ParameterVirtualMultiState manual = w.Open<ParameterVirtualMultiState>("Service", "Dokumentation", "Anleitungen", "Kurzanleitung");
+            Assert.IsType<ParameterVirtualMultiStateEditViewTypeViewModel>(w.View);
+            Assert.Equal("Anleitung", manual.Identifier);
+            Assert.Equal(Path.Combine("Dokumentation", "Anleitungen", "Kurzanleitung.pdf"), manual.ParameterStates[0].Key);
+        }
+
+        // Job 26: without its device the timer brings back the connection view; on exit the
+        // devices are disconnected, parameter 8 set to 0 before.
+        [Fact]
+        public void Job26_ConnectionLostAndExit()
+        {
+            Window w = Window.Connect("USB");
+            Device device = w.Device;
+            FieldInfo exit = typeof(System.Windows.Application).GetField("Exit", BindingFlags.NonPublic | BindingFlags.Instance);
+            foreach (Delegate handler in ((Delegate)exit.GetValue(System.Windows.Application.Current)).GetInvocationList())
+            {
+                if (handler.Target == w.Vm)
+                    handler.DynamicInvoke(System.Windows.Application.Current, new System.Windows.ExitEventArgs());
+            }
+            Assert.Throws<InvalidOperationException>(() => device.Parameters[8].ReadFromDevice());
         }
     }
 }

@@ -1,248 +1,353 @@
 using System;
-using System.Collections.Generic;
-using System.Threading;
+using System.IO;
+using System.Linq;
 
 using KLboxInbetriebnahme.Model;
+using KLboxInbetriebnahme.ViewModel;
 using Xunit;
 
 namespace KLboxInbetriebnahme.Tests
 {
-    // Changes through the shipped content as MainViewModel's OK makes them: an edit copy
-    // (ShallowCopy) is changed and handed to Model.WriteParameterToDevice.
+    // Changes as the window makes them: Edit on an entry, the editor's input, OK.
     public class EditJobTests
     {
-        private static T Copy<T>(Connected c, string name) where T : ParameterBase
+        private static void Choose(Window w, string key)
         {
-            return (T)c.Find<T>(name).ShallowCopy();
+            w.Vm.SelectedValueString = ((ParameterMultiState)w.Vm.SelectedParameter).ParameterStates.First(s => s.Key == key);
         }
 
-        // Job 7: typed text, the 839 write before 840, + and - within the limits.
+        // Job 7: typed text within the limits, the 839 write before 840, + and - within the limits.
         [Fact]
         public void Job07_NumbersAreTypedOrStepped()
         {
-            Connected c = Connected.Connect("USB", null);
-            ParameterFloat soll = Copy<ParameterFloat>(c, "Raumsolltemperatur");
-            soll.InputValue = "22,5";
-            c.Write(soll);
-            Assert.Equal("22.5", c.Get(400, 0));
-
-            ParameterFloat nenn = Copy<ParameterFloat>(c, "Nennvolumenstrom");
-            nenn.InputValue = "150";
-            if (nenn.ParaId == 840)
-                c.Write(new ParameterFloat() { ParaId = 839, SubId = 0, RawValue = "1" });
-            c.Write(nenn);
-            Assert.Equal("1", c.Get(839, 0));
-            Assert.Equal("150", c.Get(840, 0));
+            Window w = Window.Connect("USB");
+            ParameterFloat soll = w.Open<ParameterFloat>("Einstellungen", "Lüftung", "Raumsolltemperatur");
+            Assert.IsType<ParameterStringValueEditViewTypeViewModel>(w.View);
+            ParameterFloat input = (ParameterFloat)w.Vm.EditParameter;
+            foreach (string text in new string[] { "28,5", "abc", "22,5" })
+            {
+                input.InputValue = text;
+                w.Vm.EditParameterCommand.Execute("HasOkButtonVisibilityChanged");
+                Assert.Equal(text == "22,5", w.Vm.IsOkButtonVisible);
+            }
+            w.Ok();
+            Assert.True(Window.WaitFor(() => soll.Value == "22.5"));
 
             // The limits of "Volumenstrom Stufe 2" are the device's 411 and 412.
-            ParameterFloatWithMinMaxDependency stufe2 = c.Find<ParameterFloatWithMinMaxDependency>("Volumenstrom Stufe 2");
-            ParameterFloat edit = (ParameterFloat)stufe2.ShallowCopy();
-            edit.ValueIncrement();
-            c.Write(edit);
-            Assert.Equal("125", c.Get(410, 0));
-            c.Device.Parameters[412].WriteToDevice("125", 0);
-            Assert.True(Connected.WaitFor(() => stufe2.RawValue == "125" && !stufe2.CanIncrement()));
+            ParameterFloatWithMinMaxDependency stufe2 = w.Open<ParameterFloatWithMinMaxDependency>("Volumenstrom Stufe 2");
+            Assert.IsType<ParameterEditViewTypeViewModel>(w.View);
+            w.Vm.EditParameterCommand.Execute("IncrementTempValue");
+            w.Ok();
+            Assert.True(Window.WaitFor(() => stufe2.Value == "125"));
+            w.Device.Parameters[412].WriteToDevice("125", 0);
+            Assert.True(Window.WaitFor(() => !stufe2.CanIncrement()));
+            w.Open<ParameterFloatWithMinMaxDependency>("Volumenstrom Stufe 2");
+            Assert.False(w.Vm.EditParameterCommand.CanExecute("IncrementTempValue"));
+            w.Back();
 
             foreach (string name in new string[] { "Dauer Intensivlüftung", "Sommerbypass" })
             {
-                EditableParameterBase minus = Copy<EditableParameterBase>(c, name);
-                minus.ValueDecrement();
-                c.Write(minus);
+                w.Open<EditableParameterBase>(name);
+                w.Vm.EditParameterCommand.Execute("DecrementTempValue");
+                Assert.True(w.Vm.IsOkButtonVisible);
+                w.Ok();
             }
-            Assert.Equal("25|0", c.Get(420, 0) + "|" + c.Get(430, 0));
+            Assert.True(Window.WaitFor(() => w.Shown.First(p => p.Name == "Dauer Intensivlüftung").Value == "25"));
+            Assert.True(Window.WaitFor(() => w.Shown.First(p => p.Name == "Sommerbypass").Value == "Aus"));
+
+            // The program writes 839 before 840.
+            w.Home();
+            w.Open<ParameterFloat>("Service", "Fachmann", "Nennvolumenstrom");
+            ((ParameterFloat)w.Vm.EditParameter).InputValue = "150";
+            w.Ok();
+            Assert.Equal("1", w.Get(839));
+            Assert.Equal("150", w.Get(840));
         }
 
-        // Job 8: the chosen key is written; the group that depends on it shows disabled.
+        // Job 8: the chosen key is written; a message comes first where the type asks for one.
         [Fact]
         public void Job08_ChosenStatesAreWritten()
         {
-            Connected c = Connected.Connect("USB", null);
-            ParameterGroupWithEnterMsgIfDisabled schutz = c.Find<ParameterGroupWithEnterMsgIfDisabled>("Feuchteschutz");
-            Assert.True(schutz.IsElementEnabledStyle);
-
-            // The reset (after its confirmation) is a command: the device shows it until it is done.
-            string[,] choices = { { "Feuchteregelung", "0" }, { "Lüftungsstufe manuell", "3" }, { "Datensatz", "2" },
-                { "Filterzähler zurücksetzen", "1" } };
-            for (int i = 0; i < choices.GetLength(0); i++)
+            string devices = Window.KeepingCommands();
+            try
             {
-                EditableParameterBase edit = Copy<EditableParameterBase>(c, choices[i, 0]);
-                edit.RawValue = choices[i, 1];
-                c.Write(edit);
-                Assert.Equal(choices[i, 1], c.Get(edit.ParaId, 0));
+                Window w = Window.Connect("USB", devices);
+                w.Open<ParameterMultiState>("Einstellungen", "Lüftung", "Feuchteregelung");
+                Assert.IsType<ParameterMultiStateEditViewTypeViewModel>(w.View);
+                Assert.Equal("2", w.Vm.SelectedValueString.Key);
+                Choose(w, "0");
+                w.Ok();
+                ParameterBase feuchteregelung = w.Shown.First(p => p.Name == "Feuchteregelung");
+                Assert.True(Window.WaitFor(() => feuchteregelung.Value == "Aus"));
+
+                w.Open<ParameterMultiStateWithEnterMsg>("Frostschutz");
+                Assert.IsType<MessageViewTypeViewModel>(w.View);
+                w.Ok();
+                Assert.IsType<ParameterMultiStateEditViewTypeViewModel>(w.View);
+                Choose(w, "1");
+                w.Ok();
+
+                w.Open<ParameterVirtualMultiState>("Lüftungsstufe manuell");
+                Choose(w, "3");
+                w.Ok();
+
+                // "Nein" closes at once; "Ja" writes after the confirmation.
+                ParameterBase reset = w.Open<ParameterVirtualMultiStateWithConfirmation>("Filterzähler zurücksetzen");
+                Choose(w, "0");
+                w.Ok();
+                Assert.IsType<ParameterViewTypeViewModel>(w.View);
+                w.Open<ParameterVirtualMultiStateWithConfirmation>("Filterzähler zurücksetzen");
+                Choose(w, "1");
+                w.Ok();
+                Assert.IsType<MessageViewTypeViewModel>(w.View);
+                w.Ok();
+                Assert.IsType<ParameterViewTypeViewModel>(w.View);
+                Assert.True(Window.WaitFor(() => w.Shown.First(p => p.Name == "Frostschutz").Value == "Vorheizregister"
+                    && w.Shown.First(p => p.Name == "Lüftungsstufe manuell").Value == "Stufe 3" && reset.Value == "Ja"));
+
+                // With the humidity control off its group shows its message before it opens.
+                w.Back();
+                w.Open<ParameterGroupWithEnterMsgIfDisabled>("Feuchteschutz");
+                Assert.IsType<MessageViewTypeViewModel>(w.View);
+                w.Ok();
+                Assert.IsType<ParameterGroupWithEnterMsgIfDisabledViewTypeViewModel>(w.View);
+
+                w.Home();
+                ParameterDataset dataset = w.Open<ParameterDataset>("Service", "Fachmann", "Datensatz");
+                Choose(w, "2");
+                w.Ok();
+                Assert.True(Window.WaitFor(() => dataset.Value == "Altbau"));
             }
-            ParameterDataset dataset = c.Find<ParameterDataset>("Datensatz");
-            Assert.True(Connected.WaitFor(() => !schutz.IsElementEnabledStyle && dataset.Value == "Altbau"));
+            finally
+            {
+                Directory.Delete(devices, true);
+            }
         }
 
-        // Job 9: summer is read through SommerParaId; an ECO mode is then written.
+        // Job 9: an ECO mode needs a confirmation in summer and is refused in winter.
         [Fact]
         public void Job09_OperatingModeFollowsSummerOfTheDevice()
         {
-            Connected c = Connected.Connect("USB", null);
-            ParameterVirtualMultiStateBetriebsart mode = c.Find<ParameterVirtualMultiStateBetriebsart>("Betriebsart");
-            c.Device.Parameters[501].WriteToDevice("0", 0);
-            Assert.True(Connected.WaitFor(() => !mode.IstSommer));
-            c.Device.Parameters[501].WriteToDevice("1", 0);
-            Assert.True(Connected.WaitFor(() => mode.IstSommer));
+            Window w = Window.Connect("USB");
+            ParameterVirtualMultiStateBetriebsart mode = w.Open<ParameterVirtualMultiStateBetriebsart>("Einstellungen", "Lüftung", "Betriebsart");
+            Choose(w, "5");
+            w.Ok();
+            Assert.IsType<MessageViewTypeViewModel>(w.View);
+            Assert.StartsWith("ECO-Abluft-Betrieb", mode.ActualMessage);
+            w.Ok();
+            Assert.IsType<ParameterViewTypeViewModel>(w.View);
+            Assert.True(Window.WaitFor(() => mode.Value == "ECO Abluft"));
+            // The write leaves no selection and so an empty list: Back and into the group again.
+            w.Back();
+            w.Open<ParameterGroup>("Lüftung");
 
-            ParameterVirtualMultiStateBetriebsart edit = (ParameterVirtualMultiStateBetriebsart)mode.ShallowCopy();
-            edit.RawValue = "5";
-            Assert.True(edit.CheckEcoBeforeChange());
-            Assert.True(edit.IstSommer);
-            c.Write(edit);
-            Assert.Equal("5", c.Get(500, 0));
-            Assert.True(Connected.WaitFor(() => mode.Value == "ECO Abluft"));
+            w.Device.Parameters[501].WriteToDevice("0", 0);
+            Assert.True(Window.WaitFor(() => !mode.IstSommer));
+            w.Open<ParameterVirtualMultiStateBetriebsart>("Betriebsart");
+            Choose(w, "4");
+            w.Ok();
+            Assert.Equal("Betriebsart im Winterbetrieb nicht möglich", mode.ActualMessage);
+            w.Ok();
+            Assert.IsType<ParameterVirtualMultiStateEditViewTypeViewModel>(w.View);
+            Choose(w, "2");
+            w.Ok();
+            Assert.True(Window.WaitFor(() => mode.Value == "Zeitprogramm"));
         }
 
-        // Job 10: the text from the original's SelectedValue, time, date and address from the copy.
+        // Job 10: text in the original, time, date and address in the edit copy.
         [Fact]
         public void Job10_TextTimeDateAndAddressAreWritten()
         {
-            Connected c = Connected.Connect("USB", null);
-            ParameterString name = c.Find<ParameterString>("Anlagenname");
-            name.SelectedValue = name.Value;
-            name.SelectedValue = "Wohnung OG";
-            c.Write(name);
-            Assert.Equal("Wohnung OG", c.Get(440, 0));
+            Window w = Window.Connect("USB");
+            ParameterString name = w.Open<ParameterString>("Einstellungen", "Netzwerk", "Anlagenname");
+            Assert.Equal("Wohnung EG", name.SelectedValue);
+            ((ParameterString)w.Vm.SelectedParameter).SelectedValue = "Wohnung OG";
+            w.Ok();
+            ParameterIpAdr ip = w.Open<ParameterIpAdr>("IP-Adresse");
+            ((ParameterIpAdr)w.Vm.EditParameter).IpAdresse = "192.168.0.20";
+            w.Ok();
+            Assert.True(Window.WaitFor(() => name.Value == "Wohnung OG" && ip.Value == "192.168.0.20"));
 
-            // Edit presets the original after the copy was made; the editor shows the copy.
-            ParameterTime time = Copy<ParameterTime>(c, "Uhrzeit");
-            c.Find<ParameterTime>("Uhrzeit").SelectedTime = new TimeSpan(7, 40, 0);
-            Assert.Equal(new TimeSpan(7, 40, 0), time.SelectedTime);
-            time.SelectedTime = new TimeSpan(7, 45, 0);
-            c.Write(time);
-            Assert.Equal("465", c.Get(450, 0));
-
-            ParameterDate date = Copy<ParameterDate>(c, "Datum");
-            date.SelectedDate = new DateTime(2026, 1, 2);
-            c.Write(date);
-            Assert.Equal("2026|1|2", c.All(460));
-
-            ParameterIpAdr ip = Copy<ParameterIpAdr>(c, "IP-Adresse");
-            ip.IpAdresse = "192.168.0.20";
-            c.Write(ip);
-            Assert.Equal("192|168|0|20", c.All(470));
-            Assert.True(Connected.WaitFor(() => c.Find<ParameterIpAdr>("IP-Adresse").Value == "192.168.0.20"));
+            w.Back();
+            ParameterTime time = w.Open<ParameterTime>("Datum und Uhrzeit", "Uhrzeit");
+            ((ParameterTime)w.Vm.EditParameter).SelectedTime = new TimeSpan(7, 45, 0);
+            w.Ok();
+            ParameterDate date = w.Open<ParameterDate>("Datum");
+            ((ParameterDate)w.Vm.EditParameter).SelectedDate = new DateTime(2026, 1, 2);
+            w.Ok();
+            Assert.True(Window.WaitFor(() => time.RawValue == "465" && date.RawValue == "2026|1|2"));
         }
 
-        // Job 13: in the switch-test group (515 = 1 while in it) a test switches and locks the others.
+        // Job 13: inside the switch-test group (515 = 1) a test switches at once and locks the
+        // others; Back leaves the group (515 = 0).
         [Fact]
-        public void Job13_SwitchTestThroughTheContent()
+        public void Job13_SwitchTest()
         {
-            Connected c = Connected.Connect("USB", null);
-            ParameterVirtualGroupWithAction group = c.Find<ParameterVirtualGroupWithAction>("Schalttest");
-            c.Run(group.ActionOnEnter);
-            Assert.Equal("1", c.Get(515, 0));
+            Window w = Window.Connect("USB");
+            w.Open<ParameterVirtualGroupWithAction>("Service", "Schalttest");
+            Assert.Equal("1", w.Get(515));
+            ParameterSchalttest zuluft = w.Open<ParameterSchalttest>("Ventilator Zuluft");
+            Assert.IsType<ParameterViewTypeViewModel>(w.View);
+            ParameterSchalttest bypass = (ParameterSchalttest)w.Shown.First(p => p.Name == "Bypassklappe");
+            Assert.True(Window.WaitFor(() => zuluft.Value == "Ein" && !bypass.CanSwitchState()));
+            Assert.Equal("1|0|2", w.Get(517) + "|" + w.Get(518) + "|" + w.Get(508));
 
-            ParameterSchalttest bypass = c.Find<ParameterSchalttest>("Bypassklappe");
-            ParameterSchalttest zuluft = c.Find<ParameterSchalttest>("Ventilator Zuluft");
-            Assert.True(bypass.CanSwitchState());
-            c.Write(bypass);
-            Assert.Equal("1", c.Get(512, 0));
-            Assert.True(Connected.WaitFor(() => bypass.Value == "Ein" && !zuluft.CanSwitchState()));
-
-            c.Run(group.ActionOnLeave);
-            Assert.Equal("0", c.Get(515, 0));
+            w.Back();
+            Assert.IsType<ParameterGroupViewTypeViewModel>(w.View);
+            Assert.Equal("0", w.Get(515));
         }
 
-        // Job 14: the shipped error list names the error; confirming writes 313.
-        // (ReadFromDevice needs WPF: RawValue is set in the form it builds.)
+        // Job 14: the error view; its confirmation writes 313.
         [Fact]
-        public void Job14_ErrorIsShownAndConfirmed()
+        public void Job14_ErrorIsConfirmed()
         {
-            Connected c = Connected.Connect("USB", null);
-            ParameterSingleError error = c.Find<ParameterSingleError>("Letzter Fehler");
-            error.RawValue = c.Get(304, 0) + "|" + c.Get(305, 0) + "|02.03.2025|14:25";
-            Assert.Equal("Filterwechsel fällig", error.Value);
-            Assert.True(error.IsConfirmable);
-            c.Write((EditableParameterBase)error.ShallowCopy());
-            Assert.Equal("1", c.Device.Parameters[313].RawValue());
+            string devices = Window.KeepingCommands();
+            try
+            {
+                Window w = Window.Connect("USB", devices);
+                w.Open<ParameterGroup>("Anzeige", "Betriebszustand");
+                // On Linux the timer drops this entry (its read needs WPF): it is clicked as read.
+                w.Click(w.Read.OfType<ParameterSingleError>().First());
+                Assert.IsType<ParameterSingleErrorViewTypeViewModel>(w.View);
+                w.Vm.EditParameterCommand.Execute("Inherit");
+                Assert.Equal("1", w.Get(313));
+                Assert.IsType<ParameterViewTypeViewModel>(w.View);
+            }
+            finally
+            {
+                Directory.Delete(devices, true);
+            }
         }
 
-        // Job 15: the code input shows the service-only or OEM-only elements; the timer keeps them so.
+        // Job 15: the code input shows the service-only or the OEM-only elements.
         [Fact]
         public void Job15_CodeInputShowsServiceAndOemElements()
         {
-            Connected c = Connected.Connect("USB", null);
-            ParameterFloat service = c.Find<ParameterFloat>("Volumenstrom Stufe 1");
-            ParameterMultiState oem = c.Find<ParameterMultiState>("Gerätevariante");
-            Assert.False(service.IsElementVisible || oem.IsElementVisible);
+            Window w = Window.Connect("USB");
+            w.Open<ParameterGroup>("Service", "Fachmann");
+            Assert.DoesNotContain("Volumenstrom Stufe 1", w.Shown.Select(p => p.Name));
 
-            ParameterCodeInput code = Copy<ParameterCodeInput>(c, "Code-Eingabe");
-            code.IsServiceModeEnabled = true;
-            c.Write(code);
-            Thread.Sleep(300);
-            Assert.True(service.IsElementVisible && !oem.IsElementVisible);
+            w.Open<ParameterCodeInput>("Code-Eingabe");
+            ((ParameterCodeInput)w.Vm.EditParameter).IsServiceModeEnabled = true;
+            w.Ok();
+            Assert.IsType<ParameterViewTypeViewModel>(w.View);
+            Assert.Contains("Volumenstrom Stufe 1", w.Shown.Select(p => p.Name));
+            Assert.DoesNotContain("Gerätevariante", w.Shown.Select(p => p.Name));
 
-            code.IsServiceModeEnabled = false;
-            code.IsOemModeEnabled = true;
-            c.Write(code);
-            Thread.Sleep(300);
-            Assert.True(!service.IsElementVisible && oem.IsElementVisible);
+            w.Open<ParameterCodeInput>("Code-Eingabe");
+            ((ParameterCodeInput)w.Vm.EditParameter).IsServiceModeEnabled = false;
+            ((ParameterCodeInput)w.Vm.EditParameter).IsOemModeEnabled = true;
+            w.Ok();
+            Assert.DoesNotContain("Volumenstrom Stufe 1", w.Shown.Select(p => p.Name));
+            Assert.Contains("Gerätevariante", w.Shown.Select(p => p.Name));
         }
 
-        // Jobs 16, 17: the filter group writes 610 on enter and leave; the accessory group connects
-        // the device on the saved port for its elements; leaving disconnects it, the model reads on.
+        // Job 16: the filter group writes 610 after its enter message and after its leave message.
         [Fact]
-        public void Job16_17_ActionGroupsWriteAndConnectTheAccessory()
+        public void Job16_GroupWithMessagesAndActions()
         {
-            Connected c = Connected.Connect("USB", null);
-            ParameterGroupWithMsgAndAction filter = c.Find<ParameterGroupWithMsgAndAction>("Filterwechsel");
-            c.Run(filter.ActionOnEnter);
-            Assert.Equal("1", c.Get(610, 0));
-            c.Run(filter.ActionOnLeave);
-            Assert.Equal("0", c.Get(610, 0));
+            Window w = Window.Connect("USB");
+            w.Open<ParameterGroupWithMsgAndAction>("Service", "Filterwechsel");
+            Assert.IsType<MessageViewTypeViewModel>(w.View);
+            Assert.True(w.Vm.IsOkButtonVisible);
+            w.Ok();
+            Assert.IsType<ParameterGroupWithMsgAndActionViewTypeViewModel>(w.View);
+            ParameterBase mode = w.Shown.First(p => p.Name == "Filterwechselmodus");
+            Assert.True(Window.WaitFor(() => mode.Value == "Ein"));
 
-            ParameterGroupWithAction accessory = c.Find<ParameterGroupWithAction>("Raumbedienteil");
-            ReadOnlyParameterString serial = c.Find<ReadOnlyParameterString>("Seriennummer Bedienteil");
-            ReadOnlyParameterVersion version = c.Find<ReadOnlyParameterVersion>("Softwareversion Bedienteil");
-            Assert.Null(serial.Value);
-            c.Model.SerialInterfacePortString = "COM3";
-            c.Run(accessory.ActionOnEnter);
-            Assert.True(Connected.WaitFor(() => serial.Value == "RB-2311-00042" && version.Value == "1.0.3"));
-
-            c.Run(accessory.ActionOnLeave);
-            Assert.Null(c.Model.SerialParaInterface);
-            ReadOnlyParameterFloat feuchte = c.Find<ReadOnlyParameterFloat>("Feuchte Abluft");
-            c.Device.Parameters[104].WriteToDevice("52", 0);
-            Assert.True(Connected.WaitFor(() => feuchte.Value == "52"));
-            Assert.Contains(accessory, c.Model.CompleteParameterList);
+            w.Back();
+            Assert.IsType<MessageViewTypeViewModel>(w.View);
+            w.Ok();
+            Assert.IsType<ParameterGroupViewTypeViewModel>(w.View);
+            Assert.True(Window.WaitFor(() => mode.Value == "Aus"));
         }
 
-        // Job 18: the controller's radio-bus elements through ControllerContent and its device.
+        // Job 17: the room unit group connects the accessory on the saved serial port and
+        // disconnects it on leaving; the port is kept over a new connection.
         [Fact]
-        public void Job18_RadioBusDevicesThroughTheControllerContent()
+        public void Job17_AccessoryOnTheSavedSerialPort()
         {
-            Connected c = Connected.Connect("USB", "Controller");
-            ParameterKlBoxAutoSuche search = c.Find<ParameterKlBoxAutoSuche>("Funkgeräte suchen");
-            ParameterEnOceanDeviceEdit sensor = c.Find<ParameterEnOceanDeviceEdit>("Funkgerät 1");
-            Assert.Equal("verbunden", c.Find<ReadOnlyParameterEnOceanDeviceStatus>("Status Funkgerät 1").Value);
-            Assert.Equal("Raumsensor Wohnen", sensor.Value);
+            // Without a saved port nothing connects, and leaving is no error.
+            Window w = Window.Connect("USB");
+            ParameterGroupWithAction room = w.Open<ParameterGroupWithAction>("Service", "Raumbedienteil");
+            Assert.Null(w.Model.SerialParaInterface);
+            w.Home();
+            Assert.IsType<HomeViewTypeViewModel>(w.View);
 
-            search.ParameterCommand = "SwitchSearchMode";
-            c.Write(search);
-            Assert.True(Connected.WaitFor(() => search.Value == "Suche ein"));
+            w.Vm.SelectedSerialPort = "COM3";
+            w.Vm.SerialInputCommand.Execute("Save");
+            w.Model.OnDeviceConnectionLost(w.Model, EventArgs.Empty);
+            Assert.IsType<ConnectionViewTypeViewModel>(w.View);
+            w.Reconnect("USB");
 
+            w.Open<ParameterGroupWithAction>("Service", "Raumbedienteil");
+            ParameterBase serial = w.Shown.First(p => p.Name == "Seriennummer Bedienteil");
+            Assert.True(Window.WaitFor(() => serial.Value == "RB-2311-00042"));
+            // A click on a text opens nothing; Back then leaves the group.
+            w.Click(serial);
+            w.Back();
+            Assert.IsType<ParameterGroupViewTypeViewModel>(w.View);
+            Assert.Null(w.Model.SerialParaInterface);
+        }
+
+        // Job 18: the radio-bus elements of the controller.
+        [Fact]
+        public void Job18_RadioBusDevices()
+        {
+            Window w = Window.Connect("USB", "Controller");
+            ParameterKlBoxAutoSuche search = w.Open<ParameterKlBoxAutoSuche>("Funk", "Funkgeräte", "Funkgeräte suchen");
+            w.Vm.ChangeViewCommand.Execute("SwitchSearchMode");
+            Assert.True(Window.WaitFor(() => search.Value == "Suche ein"));
+            // A sensor is received; its data can be dropped.
+            w.Device.Parameters[700].WriteToDevice("4711", 1);
+            Assert.True(Window.WaitFor(() => search.Value == "Suche ein, Sensor 4711"));
+            w.Vm.ChangeViewCommand.Execute("DropLastReceivedData");
+            Assert.True(Window.WaitFor(() => search.Value == "Suche ein"));
+
+            w.Vm.ChangeViewCommand.Execute("StartManualAddr");
+            Assert.IsType<ParameterKlBoxStartAddrEditViewTypeViewModel>(w.View);
+            Assert.Equal("10", search.InputValue);
             search.InputValue = "12";
-            search.ParameterCommand = "SubmitStartAddr";
-            c.Write(search);
-            Assert.Equal("12", c.Get(700, 2));
+            w.Vm.ChangeViewCommand.Execute("CheckIfOkButtonVisible");
+            w.Ok();
+            Assert.IsType<ParameterKlBoxAutoSucheViewTypeViewModel>(w.View);
+            Assert.True(Window.WaitFor(() => search.StartAddrString == "12"));
+            w.Ok();
+            Assert.Equal("1", w.Get(700, 4));
 
+            ParameterEnOceanDeviceEdit sensor = w.Open<ParameterEnOceanDeviceEdit>("Funkgerät 1");
+            Assert.Equal("Raumsensor Wohnen", sensor.Value);
+            w.Vm.ChangeViewCommand.Execute("ChangeName");
             sensor.InputValue = "Bad";
-            sensor.ParameterCommand = "SubmitSensorName";
-            c.Write(sensor);
-            Assert.True(Connected.WaitFor(() => sensor.Value == "Bad"));
+            w.Ok();
+            Assert.True(Window.WaitFor(() => sensor.Value == "Bad"));
+            w.Vm.ChangeViewCommand.Execute("DeleteDevice");
+            Assert.IsType<ParameterViewTypeViewModel>(w.View);
+            // A freed slot shows no name.
+            Assert.True(Window.WaitFor(() => sensor.Value == ""));
+
+            w.Open<ReadOnlyParameterEnOceanDeviceStatus>("Status Funkgerät 2");
+            Assert.IsType<ReadOnlyParameterEnOceanDeviceStatusViewTypeViewModel>(w.View);
         }
 
-        // Job 25: StoreData's two writes of the command parameter 4 (checked before the next poll).
+        // Job 25: an OK that writes stores to flash, then to NVRam (the command parameter 4).
         [Fact]
-        public void Job25_StoreToFlashAndNVRam()
+        public void Job25_OkStoresToFlashAndNVRam()
         {
-            Connected c = Connected.Connect("USB", null);
-            c.Model.StoreParameterToFlash();
-            Assert.Equal("1", c.Device.Parameters[4].RawValue());
-            c.Model.StoreParameterToNVRam();
-            Assert.Equal("2", c.Device.Parameters[4].RawValue());
+            string devices = Window.KeepingCommands();
+            try
+            {
+                Window w = Window.Connect("USB", devices);
+                w.Open<ParameterBinary>("Einstellungen", "Lüftung", "Sommerbypass");
+                w.Vm.EditParameterCommand.Execute("DecrementTempValue");
+                w.Ok();
+                Assert.True(Window.WaitFor(() => w.Get(4) == "1"));
+                Assert.True(Window.WaitFor(() => w.Get(4) == "2"));
+            }
+            finally
+            {
+                Directory.Delete(devices, true);
+            }
         }
     }
 }

@@ -9,9 +9,9 @@ namespace KLboxInbetriebnahme.Tests
     public class FloatTests
     {
         [Fact]
-        public void Float_KeepsTypedAndSteppedValuesWithinLimits()
+        public void Float_StepsStopAtTheLimits()
         {
-            Device dev = TestDevice.Create("Gen2", "300=15.5");
+            Device dev = TestDevice.Create("Gen2", "300=18.2");
             ParameterFloat para = new ParameterFloat();
             para.ParaId = 300;
             para.Format = "{0:0.0}";
@@ -19,21 +19,6 @@ namespace KLboxInbetriebnahme.Tests
             para.Max = 18.3f;
             para.Step = 0.1f;
             TestDevice.Read(para, dev);
-
-            // Typed text outside the limits or no number: OK hidden, the value stays.
-            foreach (string input in new string[] { "18.4", "10,0", "abc" })
-            {
-                para.InputValue = input;
-                Assert.False((bool)para.GetProperty("IsLocalOkButtonVisible"));
-                Assert.Equal("15.5", para.RawValue);
-            }
-
-            // Inside: ',' counts as the decimal mark, the device gets invariant text.
-            para.InputValue = "18,2";
-            Assert.True((bool)para.GetProperty("IsLocalOkButtonVisible"));
-            Assert.Equal("18.2", para.RawValue);
-            para.WriteToDevice(dev);
-            Assert.Equal("18.2", TestDevice.Get(dev, 300, 0));
 
             // + reaches Max exactly (in float 18.2 + 0.1 > 18.3) and stops there; - likewise at Min.
             Assert.True(para.CanIncrement());

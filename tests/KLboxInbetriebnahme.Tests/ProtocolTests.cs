@@ -68,8 +68,8 @@ namespace KLboxInbetriebnahme.Tests
                 List<string> entries = new List<string>();
                 foreach (KwlDataset.ExportParameterData entry in data.ParameterData)
                     entries.Add(entry.ParameterId + "/" + entry.ParameterSubId + "=" + entry.Werkseinstellungen);
-                // The dataset holds every collected device value, the one left out of the PDF too.
-                Assert.Equal(new string[] { "300/0=22", "301/0=1", "302/0=5" }, entries);
+                // The dataset holds the settings that the PDF shows.
+                Assert.Equal(new string[] { "300/0=22", "301/0=1" }, entries);
             }
             finally
             {

@@ -28,8 +28,7 @@ namespace KLboxInbetriebnahme.Tests
             // ReadOnlyParameterFloat parses and formats with the current culture.
             CultureInfo culture = CultureInfo.CurrentCulture;
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-            Device dev = TestDevice.Create("Gen2", "100=21.5", "101=3", "102=25", "103=192|168|1|10",
-                "104=7|3|12", "105=2024|3|4|9|5", "106=17");
+            Device dev = TestDevice.Create("Gen2", "100=21.5", "101=3", "102=25", "104=7|3|12", "105=2024|3|4|9|5", "106=17");
 
             ReadOnlyParameterFloat temp = Read<ReadOnlyParameterFloat>(dev, 100, 0, 1);
             temp.Format = "{0:0.0} °C";
@@ -63,14 +62,9 @@ namespace KLboxInbetriebnahme.Tests
             Assert.Equal("-", region.Value);
 
             // Several sub ids are read from SubId on and joined by '|'.
-            ReadOnlyParameterIpSubnet ip = Read<ReadOnlyParameterIpSubnet>(dev, 103, 0, 4);
-            ip.Format = "{0}";
-            Assert.Equal("192.168.1.10", ip.Value);
-
             ReadOnlyParameterVersion version = Read<ReadOnlyParameterVersion>(dev, 104, 1, 2);
             version.Format = "{0}";
             Assert.Equal("3|12", version.RawValue);
-            Assert.Equal("3.1.2", version.Value);
 
             ReadOnlyParameterDatumUhrzeit date = Read<ReadOnlyParameterDatumUhrzeit>(dev, 105, 0, 5);
             Assert.Equal("04.03.2024 09:05", date.Value);

@@ -75,26 +75,5 @@ namespace KLboxInbetriebnahme.Tests
             Assert.False(test.IsEnabled);
             Assert.Equal("0", test.RawValue);
         }
-
-        [Fact]
-        public void Switch_IsLockedWhileAnotherTestRuns()
-        {
-            Device dev = AllOff();
-            ParameterSchalttest zuluft = Test("VentZuluft");
-            ParameterSchalttest bypass = Test("Bypass");
-            TestDevice.Read(zuluft, dev);
-            TestDevice.Read(bypass, dev);
-            Assert.True(zuluft.CanSwitchState());
-
-            // The bypass test is switched on (through the device, as a second test would).
-            bypass.WriteToDevice(dev);
-            TestDevice.Read(zuluft, dev);
-            TestDevice.Read(bypass, dev);
-
-            Assert.False(zuluft.CanSwitchState());
-            Assert.False(zuluft.IsEnabled);
-            Assert.True(bypass.CanSwitchState());
-            Assert.True(bypass.IsEnabled);
-        }
     }
 }

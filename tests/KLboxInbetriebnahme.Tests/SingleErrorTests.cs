@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using HERMES.Interface;
 using KLboxInbetriebnahme.Generic;
 using KLboxInbetriebnahme.Model;
 using Xunit;
@@ -12,7 +11,7 @@ namespace KLboxInbetriebnahme.Tests
     {
         // ReadFromDevice needs WPF's Application: RawValue is set in the form it builds.
         [Fact]
-        public void SingleError_ShowsTextAndDateAndConfirmsThrough313()
+        public void SingleError_ShowsTextAndDate()
         {
             ParameterSingleError error = new ParameterSingleError();
             error.UnknownErrorString = "Unbekannter Fehler";
@@ -36,10 +35,6 @@ namespace KLboxInbetriebnahme.Tests
             error.RawValue = "9|0| | ";
             Assert.Equal("Unbekannter Fehler", error.Value);
             Assert.False(error.IsConfirmable);
-
-            Device dev = TestDevice.Create("Gen2", "!313=0");
-            error.WriteToDevice(dev);
-            Assert.Equal("1", dev.Parameters[313].RawValue());
         }
     }
 }

@@ -5,9 +5,6 @@ using System.Text;
 using HERMES.Interface;
 using KLboxInbetriebnahme.Model;
 
-// HERMES_DEVICE_DIR is process-wide: the tests that set it must not run side by side.
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
-
 namespace KLboxInbetriebnahme.Tests
 {
     public static class TestDevice

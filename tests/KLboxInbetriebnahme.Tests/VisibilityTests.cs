@@ -48,48 +48,5 @@ namespace KLboxInbetriebnahme.Tests
             // A parameter the device lacks reads "" through the crawler: the rule is still false.
             Assert.False(check(Rule("ParameterValue", 999, 0, ""), true, true));
         }
-
-        [Fact]
-        public void CodeInput_SwitchesServiceAndOemRules()
-        {
-            Device dev = TestDevice.Create("Gen2", "600=2");
-            Model.Model model = new Model.Model();
-
-            ParameterVisibilityDependency serviceRule = Rule("ServiceMode", 0, 0);
-            ParameterVisibilityDependency oemRule = Rule("OemMode", 0, 0);
-            ReadOnlyParameterString serviceOnly = new ReadOnlyParameterString() { ParaId = 600 };
-            ReadOnlyParameterString oemOnly = new ReadOnlyParameterString() { ParaId = 600 };
-            ParameterCodeInput code = new ParameterCodeInput();
-            foreach (ParameterBase para in new ParameterBase[] { serviceOnly, oemOnly, code })
-            {
-                para.VisibilityDependency = new List<ParameterVisibilityDependency>();
-                para.EnabledDependency = new List<ParameterVisibilityDependency>();
-                para.EnabledStyleDependency = new List<ParameterVisibilityDependency>();
-                model.CompleteParameterList.Add(para);
-            }
-            serviceOnly.VisibilityDependency.Add(serviceRule);
-            oemOnly.VisibilityDependency.Add(oemRule);
-            model.Initialize(new HERMESParaInterface(), dev);
-
-            code.IsServiceModeEnabled = true;
-            code.IsOemModeEnabled = false;
-            model.WriteParameterToDevice(code);
-            Assert.True(model.IsService);
-            Assert.False(model.IsOem);
-            Assert.True(serviceRule.State);
-            Assert.False(oemRule.State);
-
-            // The model's timer then shows the service element and hides the OEM one.
-            Assert.True(Connected.WaitFor(() => serviceOnly.IsElementVisible && !oemOnly.IsElementVisible));
-
-            code.IsServiceModeEnabled = false;
-            code.IsOemModeEnabled = true;
-            model.WriteParameterToDevice(code);
-            Assert.False(model.IsService);
-            Assert.True(model.IsOem);
-            Assert.False(serviceRule.State);
-            Assert.True(oemRule.State);
-            Assert.True(Connected.WaitFor(() => !serviceOnly.IsElementVisible && oemOnly.IsElementVisible));
-        }
     }
 }
