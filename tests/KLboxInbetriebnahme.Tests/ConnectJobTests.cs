@@ -152,10 +152,9 @@ namespace KLboxInbetriebnahme.Tests
             Assert.Equal(Path.Combine("Dokumentation", "Anleitungen", "Kurzanleitung.pdf"), manual.ParameterStates[0].Key);
         }
 
-        // Job 26: without its device the timer brings back the connection view; on exit the
-        // devices are disconnected, parameter 8 set to 0 before.
+        // Job 26: on exit the devices are disconnected (the lost connection: Job19_21_26).
         [Fact]
-        public void Job26_ConnectionLostAndExit()
+        public void Job26_ExitDisconnectsTheDevices()
         {
             Window w = Window.Connect("USB");
             Device device = w.Device;
