@@ -790,7 +790,6 @@ namespace KLboxInbetriebnahme.ViewModel
                                     StoreData();
                                     PopMenueStack();
                                     PopMenueStack();
-                                    _selectedParameter = null;
                                     OnPropertyChanged("SelectedParameter");
                                     OnPropertyChanged("IsOkButtonVisible");
                                     OnPropertyChanged("IsBackButtonVisible");
@@ -837,7 +836,6 @@ namespace KLboxInbetriebnahme.ViewModel
                             KLboxModel.WriteParameterToDevice(parameterBase);
                             StoreData();
                             PopMenueStack();
-                            _selectedParameter = null;
                             OnPropertyChanged("SelectedParameter");
                             OnPropertyChanged("IsOkButtonVisible");
                             OnPropertyChanged("IsBackButtonVisible");
@@ -2370,6 +2368,11 @@ namespace KLboxInbetriebnahme.ViewModel
                             ((ParameterKlappeScheduleEdit)SelectedParameter).ClearSelection();
                         if (SelectedParameter.GetType() == typeof(ParameterLuftScheduleEdit))
                             ((ParameterLuftScheduleEdit)SelectedParameter).ClearSelection();
+                        // The schedule (edit or show) returns to day selection, as Back does.
+                        if (SelectedParameter is ParameterKlappeScheduleEdit)
+                            ((ParameterKlappeScheduleEdit)SelectedParameter).ViewState = ZpViewState_e.ZP_VIEW_STATE_DAY_SELECTION;
+                        if (SelectedParameter is ParameterLuftScheduleEdit)
+                            ((ParameterLuftScheduleEdit)SelectedParameter).ViewState = ZpViewState_e.ZP_VIEW_STATE_DAY_SELECTION;
 
                         // Only the innermost recorded group gets its leave step; outer ones stay
                         // in ParameterToExitFirst.

@@ -137,13 +137,12 @@ namespace KLboxInbetriebnahme.Tests
             w.Ok();
             Assert.IsType<ParameterViewTypeViewModel>(w.View);
             Assert.True(Window.WaitFor(() => mode.Value == "ECO Abluft"));
-            // The write leaves no selection and so an empty list: Back and into the group again.
-            w.Back();
-            w.Open<ParameterGroup>("Lüftung");
+            w.Home();
+            Assert.IsType<HomeViewTypeViewModel>(w.View);
 
             w.Device.Parameters[501].WriteToDevice("0", 0);
             Assert.True(Window.WaitFor(() => !mode.IstSommer));
-            w.Open<ParameterVirtualMultiStateBetriebsart>("Betriebsart");
+            w.Open<ParameterVirtualMultiStateBetriebsart>("Einstellungen", "Lüftung", "Betriebsart");
             Choose(w, "4");
             w.Ok();
             Assert.Equal("Betriebsart im Winterbetrieb nicht möglich", mode.ActualMessage);
@@ -152,6 +151,7 @@ namespace KLboxInbetriebnahme.Tests
             Choose(w, "2");
             w.Ok();
             Assert.True(Window.WaitFor(() => mode.Value == "Zeitprogramm"));
+            Assert.Contains(w.Shown, p => p.Name == "Betriebsart");
         }
 
         // Job 10: text in the original, time, date and address in the edit copy.

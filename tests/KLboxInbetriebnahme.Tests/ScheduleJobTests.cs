@@ -38,6 +38,11 @@ namespace KLboxInbetriebnahme.Tests
             Assert.IsType<ParameterZp_LuftDaySelectionViewTypeViewModel>(w.View);
             Days(w, 1, 2);
             w.Ok();
+            // Home from the value view; opened again, the schedule starts from its day selection.
+            w.Home();
+            w.Open<ParameterLuftScheduleEdit>("Einstellungen", "Zeitprogramme", "Zeitprogramm Lüftung bearbeiten");
+            Days(w, 1, 2);
+            w.Ok();
             Assert.IsType<ParameterZp_LuftEditViewTypeViewModel>(w.View);
             w.Vm.ChangeViewCommand.Execute("ZpLuftEditStartSeg2");
             w.Vm.SelectedZpLuft.SelectedTime = new TimeSpan(7, 0, 0);
@@ -74,6 +79,11 @@ namespace KLboxInbetriebnahme.Tests
             Assert.IsType<ParameterZp_LuftShowViewTypeViewModel>(w.View);
             Assert.Equal("1380/0 1380/1 1440/1 1440/0", Points(show.ZpGraphDataSeg5));
             Assert.Empty(show.ZpGraphDataSeg6);
+            // Home from the plot; opened again, the schedule shows its plot.
+            w.Home();
+            w.Open<ParameterLuftScheduleShow>("Einstellungen", "Zeitprogramme", "Zeitprogramm Lüftung anzeigen");
+            w.Ok();
+            Assert.IsType<ParameterZp_LuftShowViewTypeViewModel>(w.View);
             w.Ok();
 
             // Copy Monday onto Sunday and Saturday.
@@ -98,6 +108,10 @@ namespace KLboxInbetriebnahme.Tests
             Assert.IsType<ParameterZp_KlappeDaySelectionViewTypeViewModel>(w.View);
             Days(w, 3);
             w.Ok();
+            w.Home();
+            w.Open<ParameterKlappeScheduleEdit>("Einstellungen", "Zeitprogramme", "Zeitprogramm Klappe bearbeiten");
+            Days(w, 3);
+            w.Ok();
             Assert.IsType<ParameterZp_KlappeEditViewTypeViewModel>(w.View);
             w.Vm.ChangeViewCommand.Execute("ZpKlappeEditStartSeg1");
             w.Vm.SelectedZpKlappe.SelectedTime = new TimeSpan(6, 30, 0);
@@ -115,7 +129,7 @@ namespace KLboxInbetriebnahme.Tests
             w.Back();
             w.Back();
 
-            // Wednesday: segment 1 runs from 06:30 to 22:00 in mode 1; shown a second time too.
+            // Wednesday: segment 1 runs from 06:30 to 22:00 in mode 1; shown again after OK and after Home.
             ParameterKlappeScheduleShow show = (ParameterKlappeScheduleShow)w.Shown.First(p => p.Name == "Zeitprogramm Klappe anzeigen");
             Assert.True(Window.WaitFor(() => show.ZeitprogrammDaten.Tag[3].Segment[0].StartZeit == 390));
             w.Click(show);
@@ -127,6 +141,10 @@ namespace KLboxInbetriebnahme.Tests
             w.Ok();
             Assert.IsType<ParameterZp_KlappeShowViewTypeViewModel>(w.View);
             Assert.Equal("390/0 390/1 1320/1 1320/0", Points(show.ZpGraphDataSeg1));
+            w.Home();
+            w.Open<ParameterKlappeScheduleShow>("Einstellungen", "Zeitprogramme", "Zeitprogramm Klappe anzeigen");
+            w.Ok();
+            Assert.IsType<ParameterZp_KlappeShowViewTypeViewModel>(w.View);
             w.Ok();
 
             // Copy Wednesday onto Friday.
