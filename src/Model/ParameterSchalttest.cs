@@ -30,9 +30,8 @@ namespace KLboxInbetriebnahme.Model
         /// </summary>
         public bool IsEnabled
         {
-            // Recomputed from the dependency entries on every read, so a value set through the
-            // setter is overwritten by the next read. Reads false while any other entry is
-            // enabled.
+            // Recomputed from the dependency entries on every read; the setter keeps this test's
+            // own entry in step. Reads false while any other entry is enabled.
             get
             {
                 if (CheckDependencyEnabled() == true)
@@ -46,6 +45,9 @@ namespace KLboxInbetriebnahme.Model
             set
             {
                 _isEnabled = value;
+                ParameterDependencyElement pd = ParameterDependency.FirstOrDefault(x => x.Identifier == Identifier);
+                if (pd != null)
+                    pd.IsEnabled = value;
                 OnPropertyChanged("IsEnabled");
             }
         }
@@ -332,8 +334,8 @@ namespace KLboxInbetriebnahme.Model
                 default: break;
             }
             
-            // IsEnabled is read through the getter, so the flip is based on the recomputed
-            // dependency state.
+            // IsEnabled is read through the getter; the flip also flips this test's own entry, so
+            // a second press before the next read switches back.
             if (IsEnabled)
                 this.IsEnabled = false;
             else

@@ -191,6 +191,10 @@ namespace KLboxInbetriebnahme.Tests
             ParameterSchalttest bypass = (ParameterSchalttest)w.Shown.First(p => p.Name == "Bypassklappe");
             Assert.True(Window.WaitFor(() => zuluft.Value == "Ein" && !bypass.CanSwitchState()));
             Assert.Equal("1|0|2", w.Get(517) + "|" + w.Get(518) + "|" + w.Get(508));
+            // Pressed twice before the next read: off, then on again.
+            w.Click(zuluft);
+            w.Click(zuluft);
+            Assert.Equal("1|0|2", w.Get(517) + "|" + w.Get(518) + "|" + w.Get(508));
 
             w.Back();
             Assert.IsType<ParameterGroupViewTypeViewModel>(w.View);
