@@ -130,7 +130,8 @@ namespace KLboxInbetriebnahme.Model
                    
                     foreach (ParameterBase ParaElement in CompleteParameterList)
                     {
-                       
+                        IdOfelementToRemove = ParaElement.ParaId;
+
                         if (ParaElement.GetType() == typeof(ParameterGroup))
                         {
                           
@@ -164,7 +165,6 @@ namespace KLboxInbetriebnahme.Model
                         {
                             continue;
                         }
-                        IdOfelementToRemove = ParaElement.ParaId;
                         
                         if (ParaElement.DeviceParameterAccessType == 1)
                         {
@@ -209,7 +209,7 @@ namespace KLboxInbetriebnahme.Model
                 {
                     foreach (ParameterBase ParaElement in CompleteParameterList.ToList())
                     {
-                        if (IdOfelementToRemove == ParaElement.ParaId)
+                        if (IdOfelementToRemove != 0 && IdOfelementToRemove == ParaElement.ParaId)
                             CompleteParameterList.Remove(ParaElement);
 
                     }

@@ -7,6 +7,7 @@ using System.IO.Ports;
 using System.Linq;
 using System.Reflection;
 using System.Resources;
+using System.Threading;
 
 using HERMES.Interface;
 using KLboxInbetriebnahme.Model;
@@ -106,6 +107,12 @@ namespace KLboxInbetriebnahme.Tests
             w.Back();
             w.Open<ParameterGroup>("Lüftung");
             Assert.DoesNotContain(oeffnung, w.Shown);
+
+            // The device drops off the bus: the timer's reads fail, the menu stays whole.
+            int count = w.Model.CompleteParameterList.Count;
+            w.Device.Disconnect();
+            Thread.Sleep(500);
+            Assert.Equal(count, w.Model.CompleteParameterList.Count);
         }
 
         // Job 6: each read-only type as the timer reads it, on a German system.
