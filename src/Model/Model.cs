@@ -458,7 +458,7 @@ namespace KLboxInbetriebnahme.Model
             Model model = new Model();
             try
             {
-                FileStream fileStream = new FileStream(path, FileMode.Open);
+                using FileStream fileStream = new FileStream(path, FileMode.Open);
                 AesCryptoServiceProvider aesCryptoServiceProvider = new AesCryptoServiceProvider();
                 aesCryptoServiceProvider.BlockSize = 128;
                 aesCryptoServiceProvider.KeySize = 256;
@@ -466,11 +466,11 @@ namespace KLboxInbetriebnahme.Model
                 aesCryptoServiceProvider.IV = Encoding.ASCII.GetBytes("IV_PLACEHOLDER00");
                 CryptoStream cryptoStream = new CryptoStream(fileStream, aesCryptoServiceProvider.CreateDecryptor(), CryptoStreamMode.Read);
 
-                ZipArchive file = new ZipArchive(cryptoStream, ZipArchiveMode.Read);
+                using ZipArchive file = new ZipArchive(cryptoStream, ZipArchiveMode.Read);
                 foreach (ZipArchiveEntry ent in file.Entries)
                 {
 
-                    BinaryReader br = new BinaryReader(ent.Open(),Encoding.UTF7);
+                    using BinaryReader br = new BinaryReader(ent.Open(),Encoding.UTF7);
                     MemoryStream ms = new MemoryStream(br.ReadBytes((int)ent.Length));
                     StreamReader reader = new StreamReader(ms, Encoding.UTF7);
 
