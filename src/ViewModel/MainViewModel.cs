@@ -2333,11 +2333,11 @@ namespace KLboxInbetriebnahme.ViewModel
                                         case ParameterGroupWithMsgAndAction.ViewState_e.ViewState_MessageOnEnter:
                                             break;
                                         // Back on a leave message cancels leaving: the group is
-                                        // re-entered and its view pushed again.
+                                        // re-entered and the message popped off its view.
                                         case ParameterGroupWithMsgAndAction.ViewState_e.ViewState_MessageOnLeaveBack:
                                         case ParameterGroupWithMsgAndAction.ViewState_e.ViewState_MessageOnLeaveHome:
                                             ((ParameterGroupWithMsgAndAction)ParameterToExitFirst.Peek()).ViewState = ParameterGroupWithMsgAndAction.ViewState_e.ViewState_GroupEntered;
-                                            ViewStack.Push(new ParameterGroupWithMsgAndActionViewTypeViewModel() { Parameter = ParameterToExitFirst.Peek() });
+                                            PopMenueStack();
                                             OnPropertyChanged("IsOkButtonVisible");
                                             OnPropertyChanged("IsHomeButtonVisible");
                                             return;

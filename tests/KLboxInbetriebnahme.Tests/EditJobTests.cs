@@ -261,6 +261,11 @@ namespace KLboxInbetriebnahme.Tests
 
             w.Back();
             Assert.IsType<MessageViewTypeViewModel>(w.View);
+            // Back on the leave message stays in the group; the next Back asks again.
+            w.Back();
+            Assert.IsType<ParameterGroupWithMsgAndActionViewTypeViewModel>(w.View);
+            w.Back();
+            Assert.IsType<MessageViewTypeViewModel>(w.View);
             w.Ok();
             Assert.IsType<ParameterGroupViewTypeViewModel>(w.View);
             Assert.True(Window.WaitFor(() => mode.Value == "Aus"));
