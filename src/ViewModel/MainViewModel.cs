@@ -230,9 +230,10 @@ namespace KLboxInbetriebnahme.ViewModel
 
         #region device connection lost event
         /// <summary>
-        /// Resets navigation to Home with the connection view on top. The field is replaced
-        /// directly, so only SelectedView is announced. Removing the handler before adding it keeps
-        /// exactly one subscription on the new stack.
+        /// Resets navigation to Home with the connection view on top, and forgets the action groups
+        /// entered. The field is replaced directly, so SelectedView and the Back and Home buttons
+        /// are announced here. Removing the handler before adding it keeps exactly one
+        /// subscription on the new stack.
         /// </summary>
         void DeviceConnectionLost(object sender, EventArgs e)
         {
@@ -244,7 +245,10 @@ namespace KLboxInbetriebnahme.ViewModel
             // The home lists are rebuilt from the model that the next connection reads.
             _homeLeftGroupsParameter = null;
             _homeRightGroupsParameter = null;
+            ParameterToExitFirst = new ObservableStack<ParameterBase>();
             OnPropertyChanged("SelectedView");
+            OnPropertyChanged("IsBackButtonVisible");
+            OnPropertyChanged("IsHomeButtonVisible");
         }
         #endregion
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
@@ -269,6 +270,20 @@ namespace KLboxInbetriebnahme.Tests
             w.Ok();
             Assert.IsType<ParameterGroupViewTypeViewModel>(w.View);
             Assert.True(Window.WaitFor(() => mode.Value == "Aus"));
+
+            // The connection is lost inside the group: Back and Home are hidden, and after a new
+            // connection Back leaves a group without the old group's message.
+            w.Open<ParameterGroupWithMsgAndAction>("Filterwechsel");
+            w.Ok();
+            List<string> changed = new List<string>();
+            w.Vm.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+            w.Model.OnDeviceConnectionLost(w.Model, EventArgs.Empty);
+            Assert.Contains("IsBackButtonVisible", changed);
+            Assert.Contains("IsHomeButtonVisible", changed);
+            w.Reconnect("USB");
+            w.Open<ParameterBase>("Service");
+            w.Back();
+            Assert.IsType<HomeViewTypeViewModel>(w.View);
         }
 
         // Job 17: the room unit group connects the accessory on the saved serial port and
