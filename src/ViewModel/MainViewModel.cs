@@ -414,10 +414,10 @@ namespace KLboxInbetriebnahme.ViewModel
             }
         }
         /// <summary>
-        /// Decides by the exact type of the selection. ParameterFloat and auto search defer to
-        /// IsLocalOkButtonVisible on the edit copy, which counts as visible when missing or not a
-        /// bool. A message view on top shows OK only for selections not matched by the type checks
-        /// before it.
+        /// Decides by the exact type of the selection. ParameterFloat and the input views of auto
+        /// search defer to IsLocalOkButtonVisible on the edit copy, which counts as visible when
+        /// missing or not a bool. A message view on top shows OK only for selections not matched by
+        /// the type checks before it.
         /// </summary>
         public bool IsOkButtonVisible
         {
@@ -442,7 +442,7 @@ namespace KLboxInbetriebnahme.ViewModel
                         }
                         return true;
                     }
-                    else if (SelectedParameter.GetType() == typeof(ParameterKlBoxAutoSuche))
+                    else if (SelectedParameter.GetType() == typeof(ParameterKlBoxAutoSuche) && ViewStack.First().GetType() != typeof(ParameterKlBoxAutoSucheViewTypeViewModel))
                     {
                         if (EditParameter != null)
                         {
@@ -507,8 +507,8 @@ namespace KLboxInbetriebnahme.ViewModel
                         return true;
                     else if (SelectedParameter.GetType() == typeof(ParameterKlBoxAutoSuche))
                     {
-                        // On the start address and sensor name sub-views OK is always shown;
-                        // otherwise the auto search decides.
+                        // The start address and sensor name sub-views are decided above; on the
+                        // search view itself OK shows once a received sensor can be saved.
                         if (ViewStack.First().GetType() == typeof(ParameterKlBoxStartAddrEditViewTypeViewModel))
                             return true;
                         else if (ViewStack.First().GetType() == typeof(ParameterEnOceanNameEditViewTypeViewModel))

@@ -327,6 +327,8 @@ namespace KLboxInbetriebnahme.Tests
             Assert.True(Window.WaitFor(() => search.Value == "Suche ein, Sensor 4711"));
             w.Vm.ChangeViewCommand.Execute("DropLastReceivedData");
             Assert.True(Window.WaitFor(() => search.Value == "Suche ein"));
+            // OK saves a received sensor, so it is hidden while none is received.
+            Assert.False(w.Vm.IsOkButtonVisible);
 
             w.Vm.ChangeViewCommand.Execute("StartManualAddr");
             Assert.IsType<ParameterKlBoxStartAddrEditViewTypeViewModel>(w.View);
@@ -336,6 +338,8 @@ namespace KLboxInbetriebnahme.Tests
             w.Ok();
             Assert.IsType<ParameterKlBoxAutoSucheViewTypeViewModel>(w.View);
             Assert.True(Window.WaitFor(() => search.StartAddrString == "12"));
+            w.Device.Parameters[700].WriteToDevice("4712", 1);
+            Assert.True(Window.WaitFor(() => search.Value == "Suche ein, Sensor 4712") && w.Vm.IsOkButtonVisible);
             w.Ok();
             Assert.Equal("1", w.Get(700, 4));
 
