@@ -2688,6 +2688,8 @@ namespace KLboxInbetriebnahme.ViewModel
                     
 
                 }
+                else
+                    paraInt.ShutDown();
 
                 // An empty property name tells WPF that every property changed, so all bindings
                 // re-read.
