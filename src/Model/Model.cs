@@ -119,7 +119,7 @@ namespace KLboxInbetriebnahme.Model
         {
             if (Device != null)
             {
-                ushort IdOfelementToRemove = (ushort)0;
+                ushort IdOfelementToRemove = 0;
 
                 try
                 {

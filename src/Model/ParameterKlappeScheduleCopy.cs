@@ -102,7 +102,7 @@ namespace KLboxInbetriebnahme.Model
                 // unlike the air segments.
                 valueFromDevice[i] = zpLuft.Tag[tag].Segment[seg].Modus;
                 valueFromDevice[i] = (ushort)((valueFromDevice[i] << 11) | 0x8000);
-                valueFromDevice[i] |= (ushort)(zpLuft.Tag[tag].Segment[seg].StartZeit);
+                valueFromDevice[i] |= zpLuft.Tag[tag].Segment[seg].StartZeit;
             }
 
             dev.Parameters[ParaId].WriteToDevice(valueFromDevice);

@@ -177,7 +177,7 @@ namespace KLboxInbetriebnahme.Model
 
                 valueFromDevice[i] = zpKlappe.Tag[tag].Segment[seg].Modus;
                 valueFromDevice[i] = (ushort)((valueFromDevice[i] << 11) | 0x8000);
-                valueFromDevice[i] |= (ushort)(zpKlappe.Tag[tag].Segment[seg].StartZeit);
+                valueFromDevice[i] |= zpKlappe.Tag[tag].Segment[seg].StartZeit;
             }
 
             // The whole array is written back in one call, including the unchanged days.

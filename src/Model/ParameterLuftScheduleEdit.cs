@@ -327,7 +327,7 @@ namespace KLboxInbetriebnahme.Model
                 {
                     valueFromDevice[i] = zpLuft.Tag[tag].Segment[seg].LuftStufe;
                     valueFromDevice[i] = (ushort)((valueFromDevice[i] << 11) | 0x8000); 
-                    valueFromDevice[i] |= (ushort)(zpLuft.Tag[tag].Segment[seg].StartZeit);
+                    valueFromDevice[i] |= zpLuft.Tag[tag].Segment[seg].StartZeit;
                 }
                 else
                 {

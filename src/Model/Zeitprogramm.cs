@@ -47,8 +47,8 @@ namespace KLboxInbetriebnahme.Model
                 if (zeit == 1440)
                     zeit = 1439;
 
-                uint hours = (uint)zeit / 60;
-                uint minutes = (uint)zeit % 60;
+                uint hours = zeit / 60;
+                uint minutes = zeit % 60;
                 return string.Format("{0:00}:{1:00}", hours, minutes);
             }
         }

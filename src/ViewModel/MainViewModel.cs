@@ -116,7 +116,7 @@ namespace KLboxInbetriebnahme.ViewModel
                             {
                                 if (KLboxModel.ParaInterface.Devices[x - 1].ParameterExists(8))
                                 {
-                                    KLboxModel.ParaInterface.Devices[x - 1].Parameters[8].WriteToDevice((ushort)0, (ushort)0);
+                                    KLboxModel.ParaInterface.Devices[x - 1].Parameters[8].WriteToDevice((ushort)0, 0);
                                     System.Threading.Thread.Sleep(500);
                                 }
                                 KLboxModel.ParaInterface.Devices[x - 1].Disconnect();
