@@ -56,8 +56,7 @@ namespace KLboxInbetriebnahme.Model
         {
             get
             {
-                String tmp = "";
-                return tmp;
+                return "";
             }
         }
     }

@@ -31,7 +31,6 @@ namespace KLboxInbetriebnahme.Model
         {
             get
             {
-                string returnValue = "";
                 // Split never returns null. At least one '|' is needed for ids[1].
                 string[] ids = RawValue.Split('|');
                 if (ids != null)
@@ -47,8 +46,7 @@ namespace KLboxInbetriebnahme.Model
                         if (err.ErrorId == errorId && err.ErrorSubId == errorSubId)
                         {
                             IsConfirmable = err.IsConfirmable;
-                            returnValue = err.ErrorText;
-                            return returnValue;
+                            return err.ErrorText;
                         }
                     }
                 }
@@ -120,8 +118,7 @@ namespace KLboxInbetriebnahme.Model
             }
 
 
-            string s = errorid.ToString() + "|" + errorSubId.ToString() + "|" + tmpDtTitle;
-            WriteToRawValue(s);
+            WriteToRawValue(errorid.ToString() + "|" + errorSubId.ToString() + "|" + tmpDtTitle);
         }
 
         public override void WriteToDevice(Device dev)

@@ -404,7 +404,6 @@ namespace KLboxInbetriebnahme.Model
             }
             set
             {
-                string test = value;
             }
         }
 

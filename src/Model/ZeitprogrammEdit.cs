@@ -187,7 +187,6 @@ namespace KLboxInbetriebnahme.Model
             }
             set
             {
-                var test = value;
             }
         }
 
@@ -232,8 +231,7 @@ namespace KLboxInbetriebnahme.Model
                 // min.
                 int stunden = time / 60;
                 int minuten = time % 60;
-                TimeSpan returnSpan = new TimeSpan(stunden, minuten, 0);
-                return returnSpan;
+                return new TimeSpan(stunden, minuten, 0);
             }
             set
             {

@@ -131,12 +131,9 @@ namespace KLboxInbetriebnahme.ViewModel
                     {
                         if (KLboxModel.SerialParaInterface.Devices.Count != 0)
                         {
-                            if (KLboxModel.SerialParaInterface.Devices.Count != 0)
+                            for (int x = KLboxModel.SerialParaInterface.Devices.Count; x > 0; x--)
                             {
-                                for (int x = KLboxModel.SerialParaInterface.Devices.Count; x > 0; x--)
-                                {
-                                    KLboxModel.SerialParaInterface.Devices[x - 1].Disconnect();
-                                }
+                                KLboxModel.SerialParaInterface.Devices[x - 1].Disconnect();
                             }
                         }
                     }
@@ -540,7 +537,7 @@ namespace KLboxInbetriebnahme.ViewModel
         /// </summary>
         public void StoreData()
         {
-            Task t = Task.Factory.StartNew(
+            Task.Factory.StartNew(
                     (vm) =>
                     {
                         SubmitDoneVisibility = true;
@@ -967,7 +964,7 @@ namespace KLboxInbetriebnahme.ViewModel
                             // Same cloning as for the damper schedule, so air-level edits stay in
                             // SelectedZpLuft until StoreZp is assigned.
                             SelectedZpLuft.Tag = ((ParameterLuftScheduleEdit)parameterBase).ZeitprogrammAktuellerTag.DeepClone();
-                            SelectedZpLuft.AuswahlTage = ((ParameterLuftScheduleEdit)parameterBase).AuswahlTageBoolean.DeepClone(); ;
+                            SelectedZpLuft.AuswahlTage = ((ParameterLuftScheduleEdit)parameterBase).AuswahlTageBoolean.DeepClone();
                             SelectedZpLuft.FillVentStepSelectionWithoutZone();
                             ((ParameterLuftScheduleEdit)parameterBase).ViewState = ZpViewState_e.ZP_VIEW_STATE_EDIT_VALUES;
                             ((ParameterLuftScheduleEdit)SelectedParameter).ViewState = ZpViewState_e.ZP_VIEW_STATE_EDIT_VALUES;
@@ -1084,7 +1081,7 @@ namespace KLboxInbetriebnahme.ViewModel
                         if (((ParameterKlappeScheduleCopy)parameterBase).ViewState == ZpViewState_e.ZP_VIEW_STATE_SOURCE_DAY_SELECTION)
                         {
                             SelectedZpKlappe.Tag = ((ParameterKlappeScheduleCopy)parameterBase).ZeitprogrammAktuellerTag.DeepClone();
-                            SelectedZpKlappe.AuswahlTage = ((ParameterKlappeScheduleCopy)parameterBase).AuswahlTageBoolean.DeepClone(); ;
+                            SelectedZpKlappe.AuswahlTage = ((ParameterKlappeScheduleCopy)parameterBase).AuswahlTageBoolean.DeepClone();
                             ((ParameterKlappeScheduleCopy)parameterBase).ViewState = ZpViewState_e.ZP_VIEW_STATE_TARGET_DAY_SELECTION;
                             ViewStack.Push(new ParameterZp_KlappeCopyDaySelectionViewTypeViewModel() { Parameter = SelectedParameter });
                         }
@@ -1109,7 +1106,7 @@ namespace KLboxInbetriebnahme.ViewModel
                         if (((ParameterLuftScheduleCopy)parameterBase).ViewState == ZpViewState_e.ZP_VIEW_STATE_SOURCE_DAY_SELECTION)
                         {
                             SelectedZpLuft.Tag = ((ParameterLuftScheduleCopy)parameterBase).ZeitprogrammAktuellerTag.DeepClone();
-                            SelectedZpLuft.AuswahlTage = ((ParameterLuftScheduleCopy)parameterBase).AuswahlTageBoolean.DeepClone(); ;
+                            SelectedZpLuft.AuswahlTage = ((ParameterLuftScheduleCopy)parameterBase).AuswahlTageBoolean.DeepClone();
                             ((ParameterLuftScheduleCopy)parameterBase).ViewState = ZpViewState_e.ZP_VIEW_STATE_TARGET_DAY_SELECTION;
                             ViewStack.Push(new ParameterZp_LuftCopyDaySelectionViewTypeViewModel() { Parameter = SelectedParameter });
                         }
