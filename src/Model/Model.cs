@@ -272,13 +272,13 @@ namespace KLboxInbetriebnahme.Model
                     {
                         ParameterInbetriebnahmeAbschluss InbetriebnahmeAbschluss = para as ParameterInbetriebnahmeAbschluss;
 
-                        FolderBrowserDialog FolderDlgg = new FolderBrowserDialog();
-                        FolderDlgg.Description = "Speicherpfad auswählen";
-                        DialogResult result = FolderDlgg.ShowDialog();
+                        FolderBrowserDialog FolderDlg = new FolderBrowserDialog();
+                        FolderDlg.Description = "Speicherpfad auswählen";
+                        DialogResult result = FolderDlg.ShowDialog();
                         if (result != DialogResult.OK)
                             return;
 
-                        ProtocollGenerator ProtGen = new ProtocollGenerator(Device, FolderDlgg.SelectedPath, InbetriebnahmeAbschluss);
+                        ProtocollGenerator ProtGen = new ProtocollGenerator(Device, FolderDlg.SelectedPath, InbetriebnahmeAbschluss);
 
                         foreach (ParameterBase ParaElement in CompleteParameterList)
                         {
@@ -318,8 +318,8 @@ namespace KLboxInbetriebnahme.Model
             if (FoundAllParameters)
             {
 
-                byte Result = ParaUpdateSetSize.ReadFromDevice<byte>(0);
-                if (Result < Data.ParameterData.Count)
+                byte SetSize = ParaUpdateSetSize.ReadFromDevice<byte>(0);
+                if (SetSize < Data.ParameterData.Count)
                     return false;
 
                     ProgressInfo.Progress.Maximum = Data.ParameterData.Count;
@@ -327,9 +327,9 @@ namespace KLboxInbetriebnahme.Model
                     OnFactoryDatasetUploadProgressChange(ProgressInfo, EventArgs.Empty);
 
                     ParaUpdateActive.WriteToDevice<byte>(1);
-                    ParaUpdateSetId.WriteToDevice<ushort>(new ushort[Result]);
-                    ParaUpdateSetSubId.WriteToDevice<ushort>(new ushort[Result]);
-                    ParaUpdateSetData.WriteToDevice<uint>(new uint[Result]);
+                    ParaUpdateSetId.WriteToDevice<ushort>(new ushort[SetSize]);
+                    ParaUpdateSetSubId.WriteToDevice<ushort>(new ushort[SetSize]);
+                    ParaUpdateSetData.WriteToDevice<uint>(new uint[SetSize]);
 
 
                     foreach (KwlDataset.ExportParameterData element in Data.ParameterData)
@@ -446,8 +446,8 @@ namespace KLboxInbetriebnahme.Model
         {
             using (TextWriter sw = new StreamWriter(path, false, Encoding.Latin1))
             {
-                XmlSerializer serializer2 = new XmlSerializer(typeof(Model));
-                serializer2.Serialize(sw, this);
+                XmlSerializer serializer = new XmlSerializer(typeof(Model));
+                serializer.Serialize(sw, this);
                 sw.Close();
 
             }
@@ -474,8 +474,8 @@ namespace KLboxInbetriebnahme.Model
                     MemoryStream ms = new MemoryStream(br.ReadBytes((int)ent.Length));
                     StreamReader reader = new StreamReader(ms, Encoding.UTF7);
 
-                    XmlSerializer serializer2 = new XmlSerializer(typeof(Model));
-                    Model Tmp = (Model)serializer2.Deserialize(reader);
+                    XmlSerializer serializer = new XmlSerializer(typeof(Model));
+                    Model Tmp = (Model)serializer.Deserialize(reader);
                     reader.Close();
 
                     foreach (ParameterBase ParaElement in Tmp.CompleteParameterList)
@@ -527,8 +527,8 @@ namespace KLboxInbetriebnahme.Model
                     {
 
 
-                        XmlSerializer serializer2 = new XmlSerializer(typeof(Model));
-                        Tmp = (Model)serializer2.Deserialize(fileStream);
+                        XmlSerializer serializer = new XmlSerializer(typeof(Model));
+                        Tmp = (Model)serializer.Deserialize(fileStream);
                         fileStream.Close();
 
                         foreach (ParameterBase ParaElement in Tmp.CompleteParameterList)
@@ -560,9 +560,9 @@ namespace KLboxInbetriebnahme.Model
 
                     foreach (string folder in Folders)
                     {
-                        DirectoryInfo TmpInfo = new DirectoryInfo(folder);
+                        DirectoryInfo FolderInfo = new DirectoryInfo(folder);
 
-                        if (TmpInfo.Attributes.HasFlag(FileAttributes.Hidden))
+                        if (FolderInfo.Attributes.HasFlag(FileAttributes.Hidden))
                         {
                             continue;
                         }
@@ -578,7 +578,7 @@ namespace KLboxInbetriebnahme.Model
                         ParameterGroup GroupParameter = new ParameterGroup();
                         GroupParameter.GroupId = GroupId;
                         GroupParameter.BaseGroupId = 10000;
-                        GroupParameter.Name = TmpInfo.Name;
+                        GroupParameter.Name = FolderInfo.Name;
                         GroupParameter.RawValue = "";
                         GroupParameter.IconPath = "../Bilder/anleitung.png";
 
@@ -598,19 +598,19 @@ namespace KLboxInbetriebnahme.Model
 
                         for (int i = 0; i < Files.Count; i++ )
                         {
-                            FileInfo Tmp2 = new FileInfo(Files[i]);
-                            if (Tmp2.Attributes.HasFlag(FileAttributes.Hidden))
+                            FileInfo DocFile = new FileInfo(Files[i]);
+                            if (DocFile.Attributes.HasFlag(FileAttributes.Hidden))
                             {
                                 continue;
                             }
-                            if (Tmp2.Extension != ".pdf")
+                            if (DocFile.Extension != ".pdf")
                             {
                                 continue;
                             }
 
                             ParameterVirtualMultiState VirParameter = new ParameterVirtualMultiState();
                             VirParameter.GroupId = GroupId;
-                            VirParameter.Name = Tmp2.Name.Replace(Tmp2.Extension, "");
+                            VirParameter.Name = DocFile.Name.Replace(DocFile.Extension, "");
 
                             VirParameter.RawValue = "";
                             VirParameter.Identifier = "Anleitung";

@@ -64,7 +64,7 @@ namespace KLboxInbetriebnahme.Model
         public override void WriteToDevice(Device dev)
         {
             // Flap programs use two segments per day, so 14 words cover a week.
-            ZeitprogrammKlappe zpLuft = new ZeitprogrammKlappe();
+            ZeitprogrammKlappe zpKlappe = new ZeitprogrammKlappe();
 
             ushort[] valueFromDevice = dev.Parameters[ParaId].ReadFromDevice<ushort>();
 
@@ -74,9 +74,9 @@ namespace KLboxInbetriebnahme.Model
                 uint seg = i % 2;
                 uint tag = (i / 2) % 7;
 
-                zpLuft.Tag[tag].Segment[seg].StartZeit = (ushort)(valueFromDevice[i] & 0x7FFF);
+                zpKlappe.Tag[tag].Segment[seg].StartZeit = (ushort)(valueFromDevice[i] & 0x7FFF);
                 // No active flag is checked here. Bits 11 to 14 are always decoded as the mode.
-                zpLuft.Tag[tag].Segment[seg].Modus = Convert.ToByte((valueFromDevice[i] >> 11) & 0x0F);
+                zpKlappe.Tag[tag].Segment[seg].Modus = Convert.ToByte((valueFromDevice[i] >> 11) & 0x0F);
             }
 
             // Zieltage werden mithilfe des Modulos 7 auf die verfübaren Quelltage zurückgerechnet.
@@ -87,8 +87,8 @@ namespace KLboxInbetriebnahme.Model
                     for (int seg = 0; seg < 2; seg++)
                     {
                         // Example: target index 9 and target index 2 both land on day 2.
-                        zpLuft.Tag[(i % 7)].Segment[seg].StartZeit = StoreZp.Tag.Segment[seg].StartZeit;
-                        zpLuft.Tag[(i % 7)].Segment[seg].Modus = StoreZp.Tag.Segment[seg].Modus;
+                        zpKlappe.Tag[(i % 7)].Segment[seg].StartZeit = StoreZp.Tag.Segment[seg].StartZeit;
+                        zpKlappe.Tag[(i % 7)].Segment[seg].Modus = StoreZp.Tag.Segment[seg].Modus;
                     }
                 }
             }
@@ -100,9 +100,9 @@ namespace KLboxInbetriebnahme.Model
 
                 // Every word is written with bit 15 set. Flap segments have no empty marker,
                 // unlike the air segments.
-                valueFromDevice[i] = zpLuft.Tag[tag].Segment[seg].Modus;
+                valueFromDevice[i] = zpKlappe.Tag[tag].Segment[seg].Modus;
                 valueFromDevice[i] = (ushort)((valueFromDevice[i] << 11) | 0x8000);
-                valueFromDevice[i] |= zpLuft.Tag[tag].Segment[seg].StartZeit;
+                valueFromDevice[i] |= zpKlappe.Tag[tag].Segment[seg].StartZeit;
             }
 
             dev.Parameters[ParaId].WriteToDevice(valueFromDevice);

@@ -18,14 +18,14 @@ namespace KLboxInbetriebnahme.Model
             {
                 string returnValue = "";
                 
-                string[] ids = RawValue.Split('|');
-                for (int i = 0; i < ids.Count(); i++)
+                string[] parts = RawValue.Split('|');
+                for (int i = 0; i < parts.Count(); i++)
                 {
                     if (i != 0)
                         returnValue += ".";
                     
                     ushort checkvalue = 0;
-                    ushort.TryParse(ids[i], out checkvalue);
+                    ushort.TryParse(parts[i], out checkvalue);
                     returnValue += string.Format(Format, checkvalue);
                 }
                 return returnValue;

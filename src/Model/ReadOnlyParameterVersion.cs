@@ -27,25 +27,25 @@ namespace KLboxInbetriebnahme.Model
 
                 string returnValue = "";
                 
-                string[] ids = RawValue.Split('|');
+                string[] parts = RawValue.Split('|');
                 // The first field is shown whole, and every later field is split into tens and
                 // units. Example: "3|12" with Format "{0}" gives "3.1.2", and "3|123" gives
                 // "3.12.3". A later field that does not parse shows as "0.0".
-                for (int i = 0; i < ids.Count(); i++)
+                for (int i = 0; i < parts.Count(); i++)
                 {
-                    ushort id = 0;
-                    ushort.TryParse(ids[i], out id);
+                    ushort part = 0;
+                    ushort.TryParse(parts[i], out part);
 
                     if (i != 0)
                     {
                         returnValue += ".";
-                        returnValue += string.Format(Format, id / 10);
+                        returnValue += string.Format(Format, part / 10);
                         returnValue += ".";
-                        returnValue += string.Format(Format, id % 10);
+                        returnValue += string.Format(Format, part % 10);
                     }
                     else
                     {
-                        returnValue += string.Format(Format, id);
+                        returnValue += string.Format(Format, part);
                     }
                 }
                 return returnValue;

@@ -352,16 +352,16 @@ namespace KLboxInbetriebnahme.Model
         /// </summary>
         public void SetzeModusImZeitprogramm()
         {
-            int parso = 0;
-            if (int.TryParse(_selectedParameterState.Key, out parso))
+            int modus = 0;
+            if (int.TryParse(_selectedParameterState.Key, out modus))
             {
                 switch (SelectedElementType)
                 {
                     case ZpKlappeSelectedElementType.StufeSeg1:
-                        Tag.Segment[0].Modus = (byte)parso;
+                        Tag.Segment[0].Modus = (byte)modus;
                         break;
                     case ZpKlappeSelectedElementType.StufeSeg2:
-                        Tag.Segment[1].Modus = (byte)parso;
+                        Tag.Segment[1].Modus = (byte)modus;
                         break;
                 }
             }

@@ -379,7 +379,7 @@ namespace KLboxInbetriebnahme.ViewModel
                 if (ViewStack.Count > 1)
                 {
                     // The loop returns on the first match, so it acts as an any-check.
-                    foreach (var parameter in ViewStack.Where(x => x.GetType() == typeof(ConnectionViewTypeViewModel)))
+                    foreach (var view in ViewStack.Where(x => x.GetType() == typeof(ConnectionViewTypeViewModel)))
                         return false;
                     if (ViewStack.First().GetType() == typeof(MessageViewTypeViewModel))
                         return false;
@@ -401,7 +401,7 @@ namespace KLboxInbetriebnahme.ViewModel
             {
                 if (ViewStack.Count > 1)
                 {
-                    foreach (var parameter in ViewStack.Where(x =>
+                    foreach (var view in ViewStack.Where(x =>
                          x.GetType() == typeof(ConnectionViewTypeViewModel)))
                         return false;
                     return true;
